@@ -1,0 +1,8 @@
+using UnityEngine;
+using Android;
+
+public class FallingStone : Sorcery {
+    public FallingStone():base() {
+        
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+using Android;
+
+public class StrataImpulse : Sorcery {
+    public StrataImpulse():base() {
+        
+    }
+}

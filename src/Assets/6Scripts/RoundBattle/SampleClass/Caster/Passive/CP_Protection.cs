@@ -1,0 +1,63 @@
+using System;
+
+/*
+ 
+    分析：
+    1. 守护：有其他成员死亡时，使另一个成员获得孱弱
+*/
+
+/// <summary>
+/// 守护
+/// </summary>
+public class CP_Protection : CasterPassive
+{
+    public CP_Protection()
+    {
+    }
+
+    protected override void OnActivated()
+    {
+        EventHandler handler = OnDead;
+        GetHandler().RegisterEvent(BattleEventType.BE_BeforeDead, this, handler, m_target);
+    }
+
+    protected override void OnDeactivated()
+    {
+        GetHandler().UnregisterEvent(BattleEventType.BE_BeforeDead, this, m_target);
+    }
+
+    private Response OnDead(BattleObject invoker, BattleEventDesc eventDesc, object data)
+    {
+        if (null != m_target)
+        {
+            Caster other = null;
+            foreach (Caster bo in m_target.m_team.m_casters)
+            {
+                if (bo != m_target && !bo.m_dead)
+                {
+                    other = bo;
+                    break;
+                }
+            }
+
+            if (null != other)
+            {
+                // 给另外的仆人挂上孱弱
+                WoundedEffect wounded = new WoundedEffect(this, (m_multiplier * 10.0f));
+                wounded.SetTarget(other);
+                wounded.SetTurnLimit(m_param01);
+            }
+        }
+        return Response.R_OK;
+    }
+
+    public override float GetGainValue(Card card, PriorityType type)
+    {
+        return 0;
+    }
+
+    public override object[] GetInsteadUnits()
+    {
+        return new object[] { Utils.FloorToInt(m_multiplier * 1000), m_param01 };
+    }
+}

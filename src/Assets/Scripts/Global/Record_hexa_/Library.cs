@@ -1,0 +1,7 @@
+public class Library : Place
+{
+	public Library(Caster caster) : base(caster)
+    {
+		m_placeID = BattlePlace.BP_Library;
+	}
+}

@@ -1,0 +1,20 @@
+public class Modifier_Join : Modifier
+{
+    private int m_joinNumber;
+    public Modifier_Join(ModifierType type, BattleObject parent, int joinNumber) : base(type, parent)
+    {
+        m_joinNumber = joinNumber;
+    }
+
+
+    protected override int ModifyIntegerImpl(int origNumber, int currNumber)
+    {
+        return currNumber | m_joinNumber;
+    }
+
+    public int JoinNumber
+    {
+        get { return m_joinNumber; }
+        set { m_joinNumber = value; }
+    }
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class TabNotifier : MonoBehaviour {
+	public BoolDelegate m_onToggle;
+}

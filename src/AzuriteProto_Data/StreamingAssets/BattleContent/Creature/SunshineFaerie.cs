@@ -1,0 +1,7 @@
+public class SunshineFaerie : Creature
+{
+    public SunshineFaerie() : base()
+    {
+        _SetAbility(CardAbility.CA_FireHealing_I);
+    }
+}

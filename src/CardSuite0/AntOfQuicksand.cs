@@ -1,0 +1,9 @@
+using UnityEngine;
+
+//流沙蚁
+public class AntOfQuicksand : Creature
+{
+	public AntOfQuicksand()
+	{
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+//城隍
+public class Chenghuang : Creature
+{
+	public Chenghuang()
+	{
+	}
+}

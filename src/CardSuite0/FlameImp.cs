@@ -1,0 +1,10 @@
+using UnityEngine;
+
+//火小鬼
+public class FlameImp : Creature
+{
+	public FlameImp()
+	{
+
+	}
+}

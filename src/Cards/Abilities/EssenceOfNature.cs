@@ -1,0 +1,6 @@
+public class EssenceOfNature : Sorcery
+{
+    public EssenceOfNature()
+    {
+    }
+}

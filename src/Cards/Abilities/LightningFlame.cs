@@ -1,0 +1,6 @@
+public class LightningFlame : Sorcery
+{
+    public LightningFlame()
+    {
+    }
+}

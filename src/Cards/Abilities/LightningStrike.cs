@@ -1,0 +1,6 @@
+public class LightningStrike : Sorcery
+{
+    public LightningStrike()
+    {
+    }
+}

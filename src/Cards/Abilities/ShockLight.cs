@@ -1,0 +1,6 @@
+public class ShockLight : Sorcery
+{
+    public ShockLight()
+    {
+    }
+}

@@ -1,0 +1,6 @@
+public class Blaze : Sorcery
+{
+	public Blaze()
+	{
+	}
+}

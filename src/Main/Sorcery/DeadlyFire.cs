@@ -1,0 +1,6 @@
+public class DeadlyFire : Sorcery
+{
+	public DeadlyFire()
+	{
+	}
+}

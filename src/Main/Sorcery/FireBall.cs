@@ -1,0 +1,6 @@
+public class FireBall : Sorcery
+{
+	public FireBall()
+	{
+	}
+}

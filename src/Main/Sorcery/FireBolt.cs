@@ -1,0 +1,6 @@
+public class FireBolt : Sorcery
+{
+	public FireBolt()
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class Boar : Creature
+{
+    public Boar()
+	{
+	}
+}

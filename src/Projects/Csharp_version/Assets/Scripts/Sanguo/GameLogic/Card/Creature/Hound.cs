@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class Hound : Creature
+{
+    public Hound()
+	{
+	}
+}

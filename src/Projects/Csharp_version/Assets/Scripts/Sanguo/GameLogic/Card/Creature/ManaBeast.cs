@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ManaBeast : Creature
+{
+    public ManaBeast()
+	{
+		_SetAbility(CardAbility.CA_Eternal);
+	}
+}

@@ -1,0 +1,8 @@
+public class StagePreparationData
+{
+    public int m_playerSlot;
+
+    public StagePreparationData()
+    {
+    }
+}

@@ -142,7 +142,7 @@ public class Sprite_Place : MonoBehaviour
         UpdateChildIndex();
     }
 
-    public virtual void PutBack(GameObject go, GameObjectDelegate onFinish, float scaleMultiplier, Vector3 offset)
+    public virtual void PutBack(GameObject go, GameObjectDelegate onFinish = null, float scaleMultiplier = 1f, Vector3 offset = default(Vector3))
     {
         int index = FindChildIndex(go.transform);
         if (index > -1)

@@ -152,34 +152,40 @@ public class DataPool
       return dictionary;
    }
 
-   public ReturnBindingResult.BindingResult BindingAccount(BindingType type, string account)
+   public ReturnBindingResult.BindingResult BindingAccount(BindingType type, string account, PlayerData player = null)
    {
       string index = ((int)type).ToString() + account;
       if (!m_bindingMap.ContainsKey(index))
       {
-         m_bindingMap.Add(index, m_ownerData);
+         m_bindingMap.Add(index, player ?? m_ownerData);
          return ReturnBindingResult.BindingResult.Succeed;
       }
       return ReturnBindingResult.BindingResult.HasBinding;
    }
 
-   public void AddChat(string message)
+   public void AddChat(string message, PlayerData sender = null)
    {
+      if (sender == null)
+         sender = m_ownerData;
       ChatData chat = new ChatData()
       {
         m_index = ++m_chatIndex,
         m_message = message,
         m_sender = new CharacterPackData()
         {
-          m_characterData = m_ownerData.CurrentCharacter.Clone(),
-          m_level = (Int16)m_ownerData.Level,
-          m_playerID = m_ownerData.PlayerID,
+          m_characterData = sender.CurrentCharacter.Clone(),
+          m_level = (Int16)sender.Level,
+          m_playerID = sender.PlayerID,
           m_type = CharacterPackData.CharacterType.CurrentUsed,
-          m_pvpData = m_ownerData.m_pvpData.Clone(),
-          m_lastTimeRegen = m_ownerData.LastTimeRegen,
+          m_pvpData = sender.m_pvpData.Clone(),
+          m_lastTimeRegen = sender.LastTimeRegen,
         },
       };
       m_chatList.AddLast(chat);
+      while (m_chatList.Count > Settings.CHAT_MAX_COUNT_KEEP)
+      {
+         m_chatList.RemoveFirst();
+      }
    }
 
    public LinkedList<ChatData> GetChat(uint index)
@@ -192,6 +198,11 @@ public class DataPool
          {
             current = m_chatList.Find(element); ;
          }
+      }
+      // 索引不存在(且不是下一則)時，回傳保留中最新的訊息
+      if (current == null && index <= m_chatIndex)
+      {
+         current = m_chatList.First;
       }
       while (current != null)
       {

@@ -56,6 +56,9 @@ public class DataSwitch
             case PackageType.SetTalent:
                basePackage = JsonConvert.DeserializeObject<SetTalent>(package);
                break;
+            case PackageType.AddAttribute:
+               basePackage = JsonConvert.DeserializeObject<AddAttribute>(package);
+               break;
             case PackageType.RegisterBattle:
             case PackageType.CommitBattleResult:
                basePackage = JsonConvert.DeserializeObject<RegisterBattle>(package);
@@ -147,6 +150,9 @@ public class DataSwitch
             case PackageType.GetAttachment:
             case PackageType.DeleteMail:
             case PackageType.RequestInvitationReward:
+            case PackageType.RequestMail:
+            case PackageType.RequestStrangerData:
+            case PackageType.RequestWheelReward:
                break;
             default:
                Console.WriteLine("Illegal Type!!");

@@ -47,6 +47,7 @@ public class BattleEventDesc_AbilityTrigger : BattleEventDesc
 
 public class BattleEventDesc_AttachObject : BattleEventDesc
 {
+    public static class Mode { public const int attach = 0, detach = 1, status = 2; }  // CasterInfoNode switches on the int it gets as data
     public BattleEventDesc_AttachObject(BattleObject bo)
     {
         m_attachedObject = bo;

@@ -73,7 +73,7 @@ public static class Settings
 	public const int INVITE_LIMIT_AMOUNT = 30;
 	public const short INVITE_FRIEND_LIMIT = 25;
 
-	public const bool UNICLOUD_TRACK = true;
+	public static readonly bool UNICLOUD_TRACK = Environment.GetEnvironmentVariable("LOM_UNICLOUD_TRACK") == "true";
 
 	public const float DEFAULT_LIFE_COST = 50f;
 

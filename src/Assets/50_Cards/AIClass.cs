@@ -295,7 +295,7 @@ public class DarkImp : Creature {
 	    AI_Parameter param = AI_Parameter.GetInstance();
         Caster c = GetCaster();
 	    float b_lifeCyclePR = GetProperty().m_raceID == 13 ? 1 : 0;
-	    List<Card> board = c.m_ground.m_cards;
+	    LinkedList<Card> board = c.m_ground.m_cards;
 	    foreach( Card b in board ) {
 		    if( b.GetProperty().m_raceID == 13 && b.GetProperty().m_type == CardType.CT_Mortal ) {
 			    ++b_lifeCyclePR;
@@ -349,7 +349,7 @@ public class DarkImp : Creature {
     {
 	    float totalCount = 0;
 	    Caster caster = GetCaster();
-	    List<Card> board = caster.m_ground.m_cards;
+	    LinkedList<Card> board = caster.m_ground.m_cards;
 	    foreach( Card c in board ) {
 		    if( c.GetProperty().m_raceID == 13 && c.GetProperty().m_type == CardType.CT_Mortal ) {
 			    ++totalCount;
@@ -380,7 +380,7 @@ public class Nightshadow : Creature {
 	    float myAttack = CalcAttack();
 	    float totalCostOfTarget = 0;
 	    float castImprovmentOfSelf = 0;
-	    List<Card> board = defender.m_ground.m_cards;
+	    LinkedList<Card> board = defender.m_ground.m_cards;
 	    foreach( Card c in board ) {
 		    if( ( c.CalcAbility() & CardAbility.CA_Block ) != 0 ) {
 			    totalCostOfTarget += param.GetBasicCastSpend( c.GetProperty() );

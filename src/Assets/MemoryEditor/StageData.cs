@@ -68,7 +68,7 @@ public class StageData
         m_actionCost = 100f;
         m_fixDataList = new List<FixData>();
         m_slotDescriptors = new List<CasterSlotType>();
-        m_battleType = BattleType.BT_1Pv1M;
+        m_battleType = initType;
         m_customNumeric = false;
         // initialize slot descriptors
         for (int i = 0, iEnd = BattleController.GetCasterCount(m_battleType); i < iEnd; ++i)

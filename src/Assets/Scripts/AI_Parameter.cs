@@ -142,7 +142,7 @@ public class AI_Parameter
     /// </summary>
     /// <returns>The basic cast spend.</returns>
     /// <param name="property">Property.</param>
-    public float GetBasicCastSpend(PropertyField property)
+    public float GetBasicCastSpend(PropertyField property = null)
     {
         float value = (property != null ? property.m_cost : DEFAULT_CAST_MANA) + DEFAULT_ENERGY_COST;
         return value;
@@ -152,7 +152,7 @@ public class AI_Parameter
     /// </summary>
     /// <returns>The basic cycle spend.</returns>
     /// <param name="property">Property.</param>
-    public float GetBasicCycleSpend(PropertyField property)
+    public float GetBasicCycleSpend(PropertyField property = null)
     {
         float value = (property != null ? property.m_value : DEFAULT_CYCLE_VALUE) + DEFAULT_ENERGY_COST;
         return value;
@@ -260,7 +260,7 @@ public class AI_Parameter
     /// </summary>
     /// <returns>The life influence.</returns>
     /// <param name="value">Value.</param>
-    public float GetLifeInfluence(float value, bool isCaster)
+    public float GetLifeInfluence(float value, bool isCaster = true)
     {
         return isCaster ? value * INFLUENCE_RATE_CASTER : value * INFLUENCE_RATE_CARD;
     }
@@ -277,6 +277,10 @@ public class AI_Parameter
     /// </summary>
     /// <returns>The assume number.</returns>
     /// <param name="type">The NumericAbility type</param>
+    public float GetAssumeAverageNumber(NumericType type, CardType damageType)
+    {
+        return GetAssumeAverageNumber(type, new CardType[] { damageType });
+    }
     public float GetAssumeAverageNumber(NumericType type, CardType[] damageType = null)
     {
         float value = 0f;
@@ -501,7 +505,7 @@ public class AI_Parameter
     /// <param name="card">Card.</param>
     /// <param name="joinAbilities">Join abilities.</param>
     /// <param name="enableRate">Enable rate.</param>
-    public float GetJoinAbilityGainValue(Card card, CardAbility joinAbilities, float enableRate)
+    public float GetJoinAbilityGainValue(Card card, CardAbility joinAbilities, float enableRate = 1f)
     {
         float cost = 0f;
         float ability = 0f;
@@ -571,6 +575,10 @@ public class AI_Parameter
     /// <returns>The life cycle.</returns>
     /// <param name="card">Card.</param>
     /// <param name="onwerType">Onwer type.</param>
+    public int GetLifeCycle(Card card, Card.AILifeCycleType onwerType)
+    {
+        return GetLifeCycle(card, (int)onwerType);
+    }
     public int GetLifeCycle(Card card, int onwerType = 3)
     {
         CardType cardType = card.GetProperty().m_type;

@@ -155,6 +155,12 @@ public class SoundPlayer : MonoBehaviour
         }
         return -1;
     }
+    // 音效的輸出通道 (音效都由 SoundManager 播放, 只有一個通道)
+    public enum Bus { SE }
+    public static int PlayContinuous(string audioClipName, bool loop, float interval, float time, Bus bus)
+    {
+        return PlayContinuous(audioClipName, loop, interval, time);
+    }
     public static void StopContinuousByHandle(int handle)
     {
         SoundManager.StopContinuousByHandle(handle);

@@ -28,14 +28,14 @@ public abstract class BasicServer
 
     #region protected Non-Virtual Functions
 
-    protected void SetMessage(ServerReturnType srt)
+    protected void SetMessage(ServerReturnType type)
     { 
-        m_lastReqestMessage = srt;
+        m_lastReqestMessage = type;
     }
 
-    protected void SetMessage(BasePackage package)
+    protected void SetMessage(BasePackage data)
     {
-        if (package != null && package.serverRest)
+        if (data != null && data.serverRest)
             m_lastReqestMessage = ServerReturnType.SRT_Resting;
     }
     #endregion
@@ -73,6 +73,8 @@ public abstract class BasicServer
     public abstract bool ChangeNickname(Guid playerGuid, string nickname);
 
     public abstract bool ResetCharacter(Guid playerGuid, int cost);
+
+    public abstract bool AddAttribute(Guid playerGuid, CharacterAttribute attribute);
 
     public abstract bool CommitDeck(Guid playerGuid, DeckData deckData);
 

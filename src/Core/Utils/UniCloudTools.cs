@@ -5,7 +5,8 @@ public static class UniCloudTools
     private static string s_currentCommand;
 	private static string s_currentParam;
 
-    private static UniCloudUtils s_utils = UniCloudUtils.GetInstance();
+    // 只有 Settings.UNICLOUD_TRACK 開啟時才建立(建立時即連線取得金鑰)並送出追蹤
+    private static UniCloudUtils s_utils = Settings.UNICLOUD_TRACK ? UniCloudUtils.GetInstance() : null;
 
     private static void OnLevelChange(int diff)
 	{
@@ -75,7 +76,7 @@ public static class UniCloudTools
 
 	public static void OnApplicationPause(bool pause)
 	{
-        if (!s_utils.HasSet) return;
+        if (s_utils == null || !s_utils.HasSet) return;
 
 		if(pause)
 		{
@@ -89,6 +90,7 @@ public static class UniCloudTools
 
     public static void Track(UniCloudType type, params string[] args)
     {
+        if (s_utils == null) return;
         switch (type)
         {
             case UniCloudType.initialize:

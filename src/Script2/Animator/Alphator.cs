@@ -63,7 +63,7 @@ public class Alphator : MonoBehaviour
 		}
 	}
 
-	public static void Begin(GameObject go, float initAlpha, float targetAlpha, float time, VoidDelegate onFinish)
+	public static void Begin(GameObject go, float initAlpha, float targetAlpha, float time, VoidDelegate onFinish = null)
 	{
 		Alphator alphator = go.AddComponent<Alphator>();
 		alphator.Begin(initAlpha, targetAlpha, time, onFinish);

@@ -63,7 +63,7 @@ public class Colorizer : MonoBehaviour
 		}
 	}
 
-	public static void Begin(GameObject go, Color initColor, Color targetColor, float time, VoidDelegate onFinish)
+	public static void Begin(GameObject go, Color initColor, Color targetColor, float time, VoidDelegate onFinish = null)
 	{
 		Colorizer colorizer = go.AddComponent<Colorizer>();
 		colorizer.Begin(initColor, targetColor, time, onFinish);

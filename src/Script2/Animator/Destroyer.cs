@@ -83,7 +83,7 @@ public class Destroyer : MonoBehaviour
 		}
 	}
 
-	public static Destroyer Begin(Transform target, Vector3 targetPos, float targetScale, float targetAlpha, float duration, VoidDelegate onFinish)
+	public static Destroyer Begin(Transform target, Vector3 targetPos, float targetScale, float targetAlpha, float duration, VoidDelegate onFinish = null)
 	{
 		Destroyer destroyer = target.gameObject.AddComponent<Destroyer>();
 		

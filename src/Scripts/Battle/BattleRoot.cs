@@ -3,7 +3,6 @@
 using System.Collections.Generic;
 
 using UnityEngine;
-using SPELL;
 
 public class BattleRoot : SilentBehaviour
 {

@@ -81,7 +81,7 @@ public class UIParticle : MonoBehaviour
         GameObject.Destroy(this.gameObject);
     }
 
-    public static UIParticle Play(string pathName, Transform parent, VoidDelegate onFinish)
+    public static UIParticle Play(string pathName, Transform parent, VoidDelegate onFinish = null)
     {
         GameObject prefab = Resources.Load<GameObject>(pathName);
         

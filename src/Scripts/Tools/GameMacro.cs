@@ -5,6 +5,9 @@ using System.Collections.Generic;
 
 public static class Macro
 {
+    public const float CONST_OPERATE_UNIT = 100f;     // one unit of life/mana/action in the card texts
+    public const int FUNCTION_EXECUTE_OK = 0;         // OnCastCalculate/OnCycleCalculate: no priority change
+
     public static bool IsResponseOK(Response response)
     {
         return (response & Response.R_FAILED) == 0;

@@ -2,7 +2,7 @@ using UnityEngine;
 using Object = UnityEngine.Object;
 
 public class MessageDialog : MonoBehaviour {
-    public static void ShowNoOpt(string text, VoidDelegate onFinish) {
+    public static void ShowNoOpt(string text, VoidDelegate onFinish = null) {
         GameObject prefab = Resources.Load("Prefabs/Tool/Dialog", typeof(GameObject)) as GameObject;
         GameObject go = Object.Instantiate(prefab) as GameObject;
         go.GetComponent<MessageDialog>().ShowMessage(text, onFinish);
@@ -14,7 +14,7 @@ public class MessageDialog : MonoBehaviour {
         go.GetComponent<MessageDialog>().ShowMessage(text, onFinish, data);
         go.transform.SetParent(GameObject.Find("/UI Root").transform, false);
     }
-    public static void Show(string text, MessageDialogDelegate onFinish) {
+    public static void Show(string text, MessageDialogDelegate onFinish = null) {
         GameObject prefab = Resources.Load("Prefabs/Tool/Dialog", typeof(GameObject)) as GameObject;
         GameObject go = Object.Instantiate(prefab) as GameObject;
         go.GetComponent<MessageDialog>().ShowMessage(text, onFinish);

@@ -7,8 +7,8 @@ public class AssetBundleLoader
 	public static IEnumerator LoadAssetBundle(string bundleName, int version, AssetBundleDelegate onFinish)
 	{
 
-		string url = string.Format("http://203.0.113.10:8086/LeagueOfMagic/dl/tw/android/{1}",
-		                           Application.dataPath, bundleName);
+		string url = string.Format("{0}" + Settings.ASSET_BUNDLE_DIR + "/{1}",
+		                           GetAssetRoot(), bundleName);
 
 		while(!Caching.ready)
 		{
@@ -27,5 +27,12 @@ public class AssetBundleLoader
 		}
 
 		onFinish(bundle, error);
+	}
+
+	// 資源位址：環境變數 LOM_ASSETS 有設定時使用它，否則為 Settings.ASSET_BUNDLE_WWW
+	public static string GetAssetRoot()
+	{
+		string root = System.Environment.GetEnvironmentVariable("LOM_ASSETS");
+		return string.IsNullOrEmpty(root) ? Settings.ASSET_BUNDLE_WWW : root;
 	}
 }

@@ -60,7 +60,7 @@ public static class IOExtensions
 
 
     /// -- 이 Method 호출이 약간 오래 걸릴수 있으니 호출부애서 별도의 thread로 실행한후 값을 읽어야 함
-    public static T LoadJsonData<T>(string path)
+    public static T LoadJsonData<T>(this string path)
     {
         T loadData = default(T);
         if (File.Exists(path))

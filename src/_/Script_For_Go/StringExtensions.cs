@@ -16,7 +16,7 @@ public static class StringExtensions
         return buffer;
     }
 
-    public static string LastStringInPath(string origStr)
+    public static string LastStringInPath(this string origStr)
     {
         return origStr.Substring(origStr.LastIndexOf('/') + 1);
     }

@@ -2,6 +2,7 @@ using System;
 
 public class MerchantData
 {
+    public enum ServerType { ZensaLia = 0 }
     public float m_originPrice;
     public float m_finalPrice;
     public int m_originAmount;

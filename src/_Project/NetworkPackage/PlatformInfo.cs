@@ -32,6 +32,7 @@ public class PlatformInfo
         iPhone,
         Android,
         Windows,
-        WindowsPhone
+        WindowsPhone,
+        Website
     }
 }

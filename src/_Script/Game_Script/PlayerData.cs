@@ -178,7 +178,10 @@ public class PlayerData
         }
 
         if(System.DateTime.UtcNow > m_seasonCloseTime){
-            m_pvpData.CloseSeasonAndSettle();
+            bool fought = m_pvpData.FightCharTID > 0;
+            int honor = m_pvpData.CloseSeasonAndSettle();
+            if (fought)
+                SendCloseSeasonReward(honor, m_platformInfo.m_language);
             m_seasonCloseTime = TimeUtility.FindNextDayOfWeek(System.DateTime.UtcNow, Settings.SEASON_REFRESH_DAY);
         }
 
@@ -1202,6 +1205,7 @@ public class PlayerData
         PF_Tutorial_5_Complete = PF_Tutorial_4_Complete << 1,
         PF_Tutorial_All_Complete = PF_Tutorial_0_Complete | PF_Tutorial_1_Complete | PF_Tutorial_2_Complete |
         PF_Tutorial_3_Complete | PF_Tutorial_4_Complete | PF_Tutorial_5_Complete,
+        PF_Tutorial_All = PF_Tutorial_All_Complete,
 
         PF_Director_Start = 1 << 8,
         PF_Director_Talent = PF_Director_Start << 1,

@@ -68,7 +68,7 @@ public static class DB_VersionManager
 
 		TextAsset textAsset = (TextAsset)Resources.Load("Data/" + fileName) as TextAsset;
 		string dataStr2 = (textAsset) ? textAsset.text : string.Empty;
-		clientVersion = int.Parse(dataStr2);
+		clientVersion = (dataStr2 == string.Empty) ? -1 : int.Parse(dataStr2);
 	}
 
 	/// <summary>
@@ -147,7 +147,7 @@ public static class DB_VersionManager
 		#endregion
 
 		#region Bundle Version
-		if (data.bundleVersion == null) 
+		if (data.newBundleVersion == null) 
 		{
 			return VersionCondition.BandleNull;
 		}
@@ -261,8 +261,9 @@ public static class DB_VersionManager
 		}
 		catch
 		{
-			Macro.InitializeAllDB();
 			condition |= VersionCondition.ErrorUpdData;
+			try { Macro.InitializeAllDB(); }
+			catch { condition = VersionCondition.ErrorUpdData; }
 		}
 
 		if (tmpCondition == VersionCondition.CanUpdate)

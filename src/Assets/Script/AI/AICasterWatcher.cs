@@ -197,7 +197,7 @@ public class AICasterWatcher
         BattleObject bo = null;
         if (type == SearchType.Ally)
         {
-            bo = this.m_caster.GetHandler().m_battle;
+            bo = this.m_caster.m_team;
         }
         else if (type == SearchType.Enemy)
         {
@@ -205,7 +205,7 @@ public class AICasterWatcher
         }
         else if (type == SearchType.All)
         {
-            bo = this.m_caster.m_team;
+            bo = this.m_caster.GetHandler().m_battle;
         }
         else if (type == SearchType.Self)
         {

@@ -88,7 +88,7 @@ public abstract class BattleController
         string classStr = battleType.ToString().Replace("BT_", "BattleController_");
         Type curType = Type.GetType(classStr);
         BattleController bc = Activator.CreateInstance(curType, new object[] { null }) as BattleController;
-        return bc.GetMemberCount();
+        return bc.GetEnemyCount();
     }
     
     public static int GetCasterCount(BattleType battleType)
@@ -558,6 +558,12 @@ public class BattleController_1Pv1M_Auto : BattleController_1Pv1M
         {
             m_caster_P.AutoPlay();
         }
+    }
+
+    // Both sides play by themselves
+    public override bool IsWaitingForPlayingCard()
+    {
+        return false;
     }
 };
 

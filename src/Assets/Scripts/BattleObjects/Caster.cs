@@ -192,6 +192,8 @@ public class Caster : BattleObject {
         return false;
     }
 
+    public Response AddStatus(BattleObject source, CasterStatus status) { return AddStatus(source, status, 1); }
+
     public Response AddStatus(BattleObject source, CasterStatus status, int turns) {
         BattleEventDesc_StatusChange desc = new BattleEventDesc_StatusChange(null, source, status, turns, turns, true);
         Response response = GetHandler().TriggerEvent(BattleEventType.BE_Caster_PreStatusChange, this, desc);
@@ -264,8 +266,8 @@ public class Caster : BattleObject {
         int retTurns = 0;
         if ((m_currentStatus & status) != 0) {
             foreach (StatusNode node in m_statusNodes) {
-                if ((node.m_value & status) != 0 && node.m_turns > retTurns) {
-                    retTurns = node.m_turns;
+                if ((node.m_value & status) != 0 && node.m_currentTurns > retTurns) {
+                    retTurns = node.m_currentTurns;
                 }
             }
         }

@@ -6,7 +6,7 @@ using UnityEngine;
 using System;
 #endif
 
-using Settings;
+using static Settings;
 
 public class MainGameRoot : MonoBehaviour 
 {

@@ -95,7 +95,7 @@ public class FixData
                 int totalLevelNumber = elemSlotCountMap[key];
 
                 float originEffective = DB_Curve.GetPassiveMultiplierByLevel(totalLevelNumber, passiveField.m_multiplier, passiveField.m_decrementPower);
-                float scaledEffective = Functions.Floor((originEffective + Setting.EPSILON) * packval.m_level / Utils.Max(totalLevelNumber, 1) * 100) / 100;
+                float scaledEffective = Functions.Floor((originEffective + Settings.EPSILON) * packval.m_level / Utils.Max(totalLevelNumber, 1) * 100) / 100;
 
                 effectiveList.Add(scaledEffective);
             }

@@ -229,18 +229,18 @@ public class Dialog_Base : SilentBehaviour
         return AddHoleInstruction(parent, sel, subObj, extended, true, text, textPos);
     }
 
-    protected virtual NTree AddConversationInstruction(NTree parent, string portrait, string text, int index)
+    protected virtual NTree AddConversationInstruction(NTree parent, string portrait, string text, int index = 0)
     {
         return parent.AddChild(new ConversationInstruction() {m_portrait = portrait,  m_text = text, m_index = index });
     }
 
-    protected virtual NTree AddConversationAndWaitingInstruction(NTree parent, string portrait, string text, int index)
+    protected virtual NTree AddConversationAndWaitingInstruction(NTree parent, string portrait, string text, int index = 0)
     {
         NTree cChild = parent.AddChild(new ConversationInstruction() { m_portrait = portrait, m_text = text, m_index = index });
         return AddWaitingInstruction(cChild);
     }
 
-    protected virtual NTree AddConversationWithOptionsInstruction(NTree parent, string portrait, string opt1, string opt2, string opt3)
+    protected virtual NTree AddConversationWithOptionsInstruction(NTree parent, string portrait, string opt1, string opt2, string opt3 = null)
     {
         return parent.AddChild(new ConversationWithOptionsInstruction() { m_portrait = portrait, m_opt1 = opt1, m_opt2 = opt2, m_opt3 = opt3 });
     }

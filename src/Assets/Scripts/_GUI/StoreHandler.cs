@@ -288,7 +288,7 @@ public class Sprite_StoreHandler : MonoBehaviour
     
     void FinishSetup(DB_Goods.GoodsType type, List<GoodsField> goodsList, MerchantPackage merchantPackage)
     {
-        if (Macro.GetPlatformType() == Settings.PlatformType.PT_Website)
+        if (Macro.GetPlatformType() == PlatformInfo.Platform.Website)
         {
             SetupShowing(type, goodsList, merchantPackage);
         }

@@ -102,4 +102,10 @@ public class BattleController_5v5_Auto : BattleController_5v5
             activeCaster.AutoPlay();
         }
     }
+
+    // Both teams play by themselves
+    public override bool IsWaitingForPlayingCard()
+    {
+        return false;
+    }
 }

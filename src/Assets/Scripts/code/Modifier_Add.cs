@@ -5,6 +5,9 @@ public class Modifier_Add : Modifier
     {
         m_addNumber = addNumber;
     }
+    public Modifier_Add(ModifierType type, BattleObject parent) : this(type, parent, 0f)
+    {
+    }
 
 
     protected override float ModifyNumberImpl(float origNumber, float currNumber)

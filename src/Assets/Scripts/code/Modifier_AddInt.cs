@@ -5,6 +5,9 @@ public class Modifier_AddInt : Modifier
     {
         m_addNumber = addNumber;
     }
+    public Modifier_AddInt(ModifierType type, BattleObject parent) : this(type, parent, 0)
+    {
+    }
 
 
     protected override int ModifyIntegerImpl(int origNumber, int currNumber)

@@ -5,6 +5,12 @@ public class Modifier_Join : Modifier
     {
         m_joinNumber = joinNumber;
     }
+    public Modifier_Join(ModifierType type, BattleObject parent, CardAbility joinAbility) : this(type, parent, (int)joinAbility)
+    {
+    }
+    public Modifier_Join(ModifierType type, BattleObject parent) : this(type, parent, 0)
+    {
+    }
 
 
     protected override int ModifyIntegerImpl(int origNumber, int currNumber)

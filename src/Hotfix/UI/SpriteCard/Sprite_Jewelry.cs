@@ -1,5 +1,4 @@
 using UnityEngine;
-using DataSource;
 
 public class Sprite_Jewelry : MonoBehaviour
 {

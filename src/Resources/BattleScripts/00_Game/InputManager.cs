@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Capstones.UnityEngineEx;
 
 [RequireComponent(typeof(BoxCollider), typeof(UIEventListener))]
 public class InputManager : SilentBehaviour

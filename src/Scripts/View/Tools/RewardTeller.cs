@@ -43,10 +43,10 @@ public class RewardTeller : MonoBehaviour {
 		SoundPlayer.Play("00_System/ClickButton");
 	}
 	
-	public static void Show(string text, Attachment item, VoidDelegate onFinish){
+	public static void Show(string text, Attachment item, VoidDelegate onFinish = null){
 		Show(text, item.m_type, item.m_param, onFinish);
 	}
-	public static void Show(string text, ItemType type, int param, VoidDelegate onFinish){
+	public static void Show(string text, ItemType type, int param, VoidDelegate onFinish = null){
 		GameObject prefab = Resources.Load("Prefabs/Tool/RewardTeller", typeof(GameObject)) as GameObject;
 		GameObject obj = UITools.AddGameObject(prefab, GameObject.Find("/UI Root").transform);
 		

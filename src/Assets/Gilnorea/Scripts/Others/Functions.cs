@@ -52,7 +52,7 @@ public static class Functions
 
     public static void InitializeFromListDeck(this Caster caster, DeckListData deck)
     {
-        var place = caster.m_library;
+        Place place = caster.m_library;
         foreach (var id in deck.m_libraryList)
         {
             var card = DB_Card.CreateCardInstanceByID<Card>(id);
@@ -235,6 +235,11 @@ public static class Functions
                 break;
         }
         return field.m_explain.Replace("{0}", effectVal);
+    }
+
+    public static float Floor(float value)
+    {
+        return Utils.Floor(value);
     }
 
     public static string GetMixString(string originString, params object[] instead)

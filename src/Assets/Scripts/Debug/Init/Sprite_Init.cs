@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
-using Hilbert;
 using UnityEngine;
 
 public class Sprite_Init : MonoBehaviour
@@ -127,7 +126,7 @@ public class Sprite_Init : MonoBehaviour
 		go.GetComponent<UIWidget>().height = (int)(1334 * ratio);
 
 		string versionString = "Version 1.0.1 Build 22";
-		if (MainGameRoot.ServerType == ServerType.Virtual)
+		if (MainGameRoot.ServerType == ServerWorkingType.VirtualServer)
 			versionString += " (Virtual)";
 
 		go.transform.Find("Version").GetComponent<UILabel>().text = versionString;
@@ -536,7 +535,7 @@ public class Sprite_Init : MonoBehaviour
 		if (MainGameRoot.s_playerData == null)
 		{
 			Handheld.PlayFullScreenMovie(
-				"http://203.0.113.10:8086/LeagueOfMagic/video/tw/init_hd.mp4",
+				AssetBundleLoader.GetAssetRoot() + Settings.VIDEO_DIR + "/init_hd.mp4",
 				Color.black,
 				FullScreenMovieControlMode.CancelOnInput,
 				FullScreenMovieScalingMode.AspectFit);

@@ -309,7 +309,7 @@ public class Tutorial_Base : SilentBehaviour {
 
 		insts.Enqueue(inst);
 	}
-	protected virtual void AddWaitForEventInstruction(BattleEventType eventType, int teamIndex, int casterIndex, BattlePlace place, int cardIndex, bool block = false) {
+	protected virtual void AddWaitForEventInstruction(BattleEventType eventType, int teamIndex, int casterIndex, BattlePlace place = BattlePlace.BP_UNKNOWN, int cardIndex = -1, bool block = false) {
 		m_instruction.Enqueue(new WaitForEventInstruction(){
 			m_eventType = eventType,
 			m_selection = new Selection(){

@@ -87,10 +87,57 @@ public class Sprite_Attribute : MonoBehaviour
 
     void InvalidateData()
     {
+        CharacterData charData = MainGameRoot.s_playerData.CurrentCharacter;
+        CharacterAttribute attr = charData.ConvertTalentToAttribute();
+        m_strength.SetValue(attr.m_strength);
+        m_vitality.SetValue(attr.m_vitality);
+        m_dexterity.SetValue(attr.m_dexterity);
+        m_intellect.Cancel();
+        m_nature.SetValue(attr.m_naturePower);
+        m_fire.SetValue(attr.m_firePower);
+        m_earth.SetValue(attr.m_earthPower);
+        m_water.SetValue(attr.m_waterPower);
+        m_dark.SetValue(attr.m_darkPower);
+
+        m_tempRemainPoint = charData.RemainPoints;
+        m_remainPointLabel.text = m_tempRemainPoint.ToString();
+        bool remain = m_tempRemainPoint > 0;
+        m_strength.SetIsRemainPoint(remain);
+        m_vitality.SetIsRemainPoint(remain);
+        m_dexterity.SetIsRemainPoint(remain);
+        m_intellect.SetIsRemainPoint(remain);
+        m_nature.SetIsRemainPoint(remain);
+        m_fire.SetIsRemainPoint(remain);
+        m_earth.SetIsRemainPoint(remain);
+        m_water.SetIsRemainPoint(remain);
+        m_dark.SetIsRemainPoint(remain);
+        m_buttonConfirm.SetActive(false);
     }
 
     void OnConfirm(GameObject gameObj)
     {
+        CharacterAttribute added = new CharacterAttribute(m_strength.GetAddValue(), m_vitality.GetAddValue(), m_dexterity.GetAddValue(),
+            m_nature.GetAddValue(), m_fire.GetAddValue(), m_earth.GetAddValue(), m_water.GetAddValue(), m_dark.GetAddValue(), 0, 0, 0);
+
+        if (ServerFactory.GetServer().AddAttribute(MainGameRoot.s_playerGuid, added))
+        {
+            MainGameRoot.s_playerData.CurrentCharacter.RemainPoints = m_tempRemainPoint;
+            m_strength.Confirm();
+            m_vitality.Confirm();
+            m_dexterity.Confirm();
+            m_intellect.Confirm();
+            m_nature.Confirm();
+            m_fire.Confirm();
+            m_earth.Confirm();
+            m_water.Confirm();
+            m_dark.Confirm();
+            m_buttonConfirm.SetActive(false);
+        }
+        else
+        {
+            MainGameRoot.ShowServerError(null);
+            InvalidateData();
+        }
     }
 
     void OnCancel(GameObject gameObj)

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-using Define;
-using Constant;
-using DRABETRO.Handlers;
 
 public class Sprite_Item : MonoBehaviour
 {

@@ -1,12 +1,6 @@
 using UnityEngine;
 
-using DRABETRO.Logic;
-using DRABETRO.Handlers;
 
-using Constant;
-using DRABETRO.Services.Payment;
-using Define;
-using Mogo.Util;
 
 public class Sprite_Store : MonoBehaviour 
 {

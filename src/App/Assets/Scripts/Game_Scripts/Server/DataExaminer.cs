@@ -73,9 +73,10 @@ public class DataExaminer {
 	public bool SetCurrentCharacterByIDSlot (PlayerData playerData, short charID, short slot) {
 		if (playerData != null 
 			    && playerData.GetUnlockedCharacterData (charID, slot) != null){
-			if (!playerData.CurrentCharacter.m_invalidDeck)
+			if (!playerData.CurrentCharacter.m_invalidDeck) {
 				playerData.SetCurrentCharacterByIDSlot (charID, slot);
-			return true;
+				return true;
+			}
 		}
 		return false;
 	}
@@ -583,7 +584,7 @@ public class DataExaminer {
 	}
 	
 	public bool GetAttachment (PlayerData playerData, int mailIndex, ref Attachment outAttachment) {
-		if (playerData != null && playerData.MailList.Count > mailIndex) {
+		if (playerData != null && mailIndex >= 0 && playerData.MailList.Count > mailIndex) {
 			Mail mail = playerData.MailList[mailIndex];
 			
 			outAttachment = mail.m_attachment;
@@ -599,7 +600,7 @@ public class DataExaminer {
 	}
 	
 	public bool DeleteMail (PlayerData playerData, int mailIndex) {
-		if (playerData != null && playerData.MailList.Count > mailIndex) {
+		if (playerData != null && mailIndex >= 0 && playerData.MailList.Count > mailIndex) {
 			playerData.MailList.RemoveAt (mailIndex);
 			return true;
 		}
@@ -717,7 +718,35 @@ public class DataExaminer {
 		return false;
 	}
 	
-	public List<CharacterPackData> RequestCurrentOffer (PlayerData playerData) {
+	public List<CharacterPackData> RequestCurrentOffer (PlayerData playerData, Dictionary<uint, PlayerData> playerDatabaseByID) {
+		if (playerData != null && playerDatabaseByID != null) {
+			List<CharacterPackData> result = new List<CharacterPackData>();
+			playerData.SocialData.Refresh ();
+			
+			if (playerData.SocialData.m_sellingInfo != null) {
+				// 每個出價者：其好友使用中的角色，m_parameter 為出價的卡片
+				foreach (SocialData.OfferPack offer in playerData.SocialData.m_sellingInfo.m_offerList) {
+					if (playerDatabaseByID.ContainsKey (offer.m_offerer)) {
+						PlayerData od = playerDatabaseByID[offer.m_offerer];
+						CharacterData friendUsedCharacter;
+						CharacterPackData.CharacterType type;
+						od.GetFriendUsedData (out friendUsedCharacter, out type);
+						
+						result.Add (new CharacterPackData () {
+							m_characterData = friendUsedCharacter.Clone (),
+							m_playerID = offer.m_offerer,
+							m_type = type,
+							m_level = od.GetCharacterIDData (friendUsedCharacter.ID).Level,
+							m_pvpData = od.m_pvpData.Clone (),
+							m_lastTimeRegen = od.LastTimeRegen,
+							m_parameter = offer.m_offering
+						});
+					}
+				}
+			}
+			
+			return result;
+		}
 		return null;
 	}
 	
@@ -1580,9 +1609,8 @@ public class DataExaminer {
 			
 			if (playerData.GetUnlockedCharacterData (id, slot) != null) {
 				playerData.SetDefender (charTID);
+				return true;
 			}
-			
-			return true;
 		}
 		
 		return false;
@@ -1804,7 +1832,10 @@ public class DataExaminer {
 	
 	public bool BeginNewSeason (PlayerData playerData) {
 		if (playerData != null) {
-			playerData.m_pvpData.CloseSeasonAndSettle ();
+			bool fought = playerData.m_pvpData.FightCharTID > 0;
+			int honor = playerData.m_pvpData.CloseSeasonAndSettle ();
+			if (fought)
+				playerData.SendCloseSeasonReward (honor, playerData.PlatformInfo.m_language);
 			playerData.m_seasonCloseTime = TimeUtility.FindNextDayOfWeek (System.DateTime.UtcNow, Settings.SEASON_REFRESH_DAY);
 			return true;
 		}

@@ -173,7 +173,7 @@ public abstract class Director_Base : MonoBehaviour
 	{
 		m_instruction.Enqueue(new ClickInstruction(){m_selection = selection});
 	}
-	protected virtual void AddWaitForSecondsInstruction(float seconds, bool block)
+	protected virtual void AddWaitForSecondsInstruction(float seconds, bool block = false)
 	{
 		m_instruction.Enqueue(new WaitForSecondsInstruction(){m_seconds = seconds, m_block = block});
 	}

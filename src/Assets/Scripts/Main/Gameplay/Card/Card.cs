@@ -3,6 +3,7 @@ using UnityEngine;
 
 public abstract class Card : BattleObject
 {
+    public enum AILifeCycleType { ALCT_SpecialTarget = 1, ALCT_Basic = 3 }  // AI_Parameter.GetLifeCycle ownerType: 1 = target round, 3 = terminal
     protected Place m_place;
     protected Caster m_owner;
     protected PropertyField m_property;
@@ -671,6 +672,8 @@ public abstract class Card : BattleObject
         return PlaceTo(newPlace, PlaceMethod.PM_Tail, 0);
     }
 
+    public Response PlaceTo(Place newPlace, PlaceMethod method) { return PlaceTo(newPlace, method, 0); }
+
     public Response PlaceTo(Place newPlace, PlaceMethod method, int param)
     {
         if (m_component != null && !Macro.IsProcessContinue(m_component.PlaceTo(newPlace, method, param)))
@@ -1047,7 +1050,7 @@ public abstract class Card : BattleObject
     public int GetPriority(out PriorityType useType, bool revision = true, PriorityType selectType = PriorityType.PT_NONE)
     {
         int priority = 0;
-        if ((selectType != PriorityType.PT_CYCLE && IsCastable() && CalcCost() <= GetCaster().m_mana) || selectType == PriorityType.PT_NONE)
+        if ((selectType != PriorityType.PT_CYCLE && IsCastable() && CalcCost() <= GetCaster().m_mana) || selectType == PriorityType.PT_CAST)
         {
             priority = GetCastPriority(revision);
             useType = PriorityType.PT_CAST;

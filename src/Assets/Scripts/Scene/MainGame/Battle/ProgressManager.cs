@@ -653,7 +653,7 @@ public class ProgressManager : SilentBehaviour
 			{
 				var data = new GeneralRewardData();
 				var playerData = MainGameRoot.s_playerData;
-				Func<int, bool> hasBonus = playerData.HasBonus;
+				Func<uint, bool> hasBonus = playerData.HasBonus;
 				var rng = new MyRandom( gameData.m_seed );
 
 				int goldGain = stageData.GetGoldGain();

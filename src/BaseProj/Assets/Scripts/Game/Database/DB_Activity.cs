@@ -13,6 +13,7 @@ public class ActivityField {
     public enum ActivityType : int {
         Flash = 1,
         Roll  = 2,
+        Event = 4,
     }
 
     public short m_id;

@@ -218,6 +218,7 @@ public static class DB_Bag {
     
     public static void UninitializeDB() {
         s_bagMap.Clear();
+        s_jewelryBagMap.Clear();
     }
     #endregion
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Soomla.Profile;
-using Britetro;
 
 public class Sprite_CreateCharacter : MonoBehaviour {
 	List<AdditionInfo> m_infos = new List<AdditionInfo>();

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class EffectMessageNode
 {
-	public enum NodeType { CASTERPASSIVE, EFFECT }
+	public enum NodeType { CASTERPASSIVE, EFFECT, PASSIVE = CASTERPASSIVE }
 	
 	public NodeType m_type;
 	public BattleObject m_object; // EffectObject or AttackObject

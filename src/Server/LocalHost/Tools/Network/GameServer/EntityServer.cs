@@ -16,6 +16,8 @@ public class EntityServer : BasicServer
     bool          m_locking   = false;
 
     BasePackage      m_deliveringMessage = null;
+    ServerReturnType m_asyncFailure      = ServerReturnType.SRT_Failed;  // 背景請求失敗的原因
+    readonly object  m_requestLock       = new object();                 // 同步與背景請求輪流使用 m_connector
     protected PackageType  m_usingType         = PackageType.NotAvailable;
 
 
@@ -57,6 +59,7 @@ public class EntityServer : BasicServer
             SetMessage(type: ServerReturnType.SRT_Pending);
             break;
         case AsyncType.AT_Failed:
+            SetMessage(type: m_asyncFailure);
             m_usingType = PackageType.NotAvailable;
             return null;
         case AsyncType.AT_OK:
@@ -80,6 +83,7 @@ public class EntityServer : BasicServer
 		if( m_forUnity )
 			MainGameRoot.LockUserControl();
 
+        Monitor.Enter(m_requestLock);
         m_connector.Debug("prepareRequest--" + send.type);
         int retryTime = 100;
         try
@@ -151,6 +155,7 @@ public class EntityServer : BasicServer
             	m_connector.SaveDebug();
 				MainGameRoot.UnlockUserControl();
 			}
+            Monitor.Exit(m_requestLock);
         }
 
         SetMessage( retryTime <= 0 ? ServerReturnType.SRT_Timeout : ServerReturnType.SRT_Failed);
@@ -177,6 +182,7 @@ public class EntityServer : BasicServer
         BasePackage el = m_deliveringMessage;
 
 
+        Monitor.Enter(m_requestLock);
         m_connector.Debug("prepareRequest--" + el.type);
         try
         {
@@ -247,10 +253,12 @@ public class EntityServer : BasicServer
             {
                 m_connector.SaveDebug();
             }
+            Monitor.Exit(m_requestLock);
         }
-        SetMessage( retryTime <= 0 ? ServerReturnType.SRT_Timeout : ServerReturnType.SRT_Failed);
+        m_asyncFailure = retryTime <= 0 ? ServerReturnType.SRT_Timeout : ServerReturnType.SRT_Failed;
+        SetMessage( m_asyncFailure );
         m_retPackage = null;
-        m_asyncType  = AsyncType.AT_OK;
+        m_asyncType  = AsyncType.AT_Failed;
         m_locking    = false;
     }
 
@@ -514,6 +522,21 @@ public class EntityServer : BasicServer
         BasePackage new_Package = new BasePackage() { type = PackageType.ResetCharacter
                                                           , guid = playerGuid 
                                                           , commonInt = cost};
+
+        BasePackage ret_Package = PrepareRequest<BasePackage>(send: new_Package);
+        if( null != ret_Package )
+        {
+            SetMessage(type: ret_Package.commonBool == true ? ServerReturnType.SRT_OK : ServerReturnType.SRT_DataExamFalse);
+            SetMessage(data: ret_Package);
+        }
+        return ret_Package == null ? false: ret_Package.commonBool;
+    }
+
+    public override bool AddAttribute(Guid playerGuid, CharacterAttribute attribute)
+    {
+        AddAttribute new_Package = new AddAttribute() { type = PackageType.AddAttribute
+                                                      , guid = playerGuid
+                                                      , attribute = attribute };
 
         BasePackage ret_Package = PrepareRequest<BasePackage>(send: new_Package);
         if( null != ret_Package )

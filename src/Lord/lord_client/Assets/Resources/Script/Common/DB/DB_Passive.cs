@@ -118,7 +118,7 @@ public class DB_Passive
 
             System.Type passiveType = System.Type.GetType(p.m_className);
 
-            if (passiveType == null || p.m_slot == PassiveSlot.None)
+            if (passiveType == null || p.m_slot == PassiveSlot.PS_None)
             {
                 return null;
             }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Android;
 
 public class Corruption : Sorcery {
     public Corruption():base() {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Android;
 
 public class WeaknessEffect : Effect {
     private Modifier_Add m_modifier = null;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Android;
 
 public class EssenceOfErneuernCrystal : Sorcery {
     public EssenceOfErneuernCrystal():base() {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Android;
 
 public class EssenceOfTheDark : Sorcery {
     public EssenceOfTheDark():base() {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Android;
 
 public class NoirgottsBless : Sorcery {
     public NoirgottsBless():base() {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Android;
 
 public class SacrificeCopy : Sorcery {
     public SacrificeCopy():base() {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Android;
 
 public class ShadowBolt : Sorcery {
     public ShadowBolt():base() {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Android;
 
 public class ShadowShrouding : Sorcery {
     public ShadowShrouding():base() {

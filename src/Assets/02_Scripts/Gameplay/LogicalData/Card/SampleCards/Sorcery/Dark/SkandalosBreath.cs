@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Android;
 
 public class SkandalosBreath : Sorcery {
     public SkandalosBreath():base() {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Android;
 
 public class SoulDevour : Sorcery {
     public SoulDevour():base() {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Android;
 
 public class AntiMagicShieldEffect : Effect {
     public AntiMagicShieldEffect(BattleObject source):base(source){}

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Android;
 
 public class Earthquake : Sorcery{
     public Earthquake():base() {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Android;
 
 public class FallingStone : Sorcery {
     public FallingStone():base() {

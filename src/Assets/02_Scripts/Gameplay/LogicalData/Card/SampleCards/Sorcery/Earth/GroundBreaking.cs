@@ -1,5 +1,4 @@
 using UnityEngine;
-using Android;
 
 public class GroundBreaking : Sorcery {
     public GroundBreaking():base() {

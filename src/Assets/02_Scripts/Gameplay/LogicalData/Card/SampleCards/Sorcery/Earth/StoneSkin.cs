@@ -1,5 +1,4 @@
 using UnityEngine;
-using Android;
 
 public class LowerInjuryEffect: Effect{
     private Modifier_Mul modifier;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Android;
 
 public class StrataImpulse : Sorcery {
     public StrataImpulse():base() {

@@ -1,0 +1,34 @@
+// 舊名稱: 畫面與技能腳本中仍在使用的名稱, 對應到目前戰鬥的型別與數值
+
+// 隊伍 (ProgressManager: 玩家所在的隊伍)
+public static class TeamID
+{
+    public const Team.TeamID TID_PLAYER = Team.TeamID.TID_Host;
+}
+
+// 場所 (ProgressManager)
+public static class PlaceID
+{
+    public const BattlePlace PID_GROUND = BattlePlace.BP_Ground;
+}
+
+// 施法者狀態 (ProgressManager; 已死亡的施法者於其回合中停在 Finish)
+public static class BattleObjectState
+{
+    public const Caster.State BOS_DEAD = Caster.State.Finish;
+}
+
+// 元素 (PassiveAbility)
+public static class UI_CardElement
+{
+    public static class CardElement
+    {
+        public const global::CardElement CE_None = global::CardElement.CE_None;
+        public const global::CardElement CE_Nature = global::CardElement.CE_Nature;
+        public const global::CardElement CE_Fire = global::CardElement.CE_Fire;
+        public const global::CardElement CE_Earth = global::CardElement.CE_Earth;
+        public const global::CardElement CE_Water = global::CardElement.CE_Water;
+        public const global::CardElement CE_Dark = global::CardElement.CE_Dark;
+        public const global::CardElement CE_All = global::CardElement.CE_All;
+    }
+}

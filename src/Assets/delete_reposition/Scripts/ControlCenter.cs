@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ControlCenter
+{
+    public delegate void FinishHandler(object obj);
+}

@@ -1,0 +1,142 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// Battle event: the mask that chooses which handlers an event reaches.
+/// Normal = logic EventHandlers, Silent = UI SilentEventHandlers.
+/// </summary>
+public class BattleEvent
+{
+    [System.Flags]
+    public enum EventTypeMask
+    {
+        Silent = 1,
+        Normal = 2,
+        All = Silent | Normal,
+    }
+}
+
+/// <summary>
+/// An object that changed the course of an event, and how (for the effects shown by the UI).
+/// </summary>
+public class AffecterDesc
+{
+    public AffecterDesc(BattleObject affecter, Response response)
+    {
+        m_affecter = affecter;
+        m_response = response;
+    }
+
+    public BattleObject m_affecter;
+    public Response m_response;
+}
+
+/// <summary>
+/// Base of every battle event desc.
+/// </summary>
+public class BattleEventDesc
+{
+    public List<AffecterDesc> m_affecterDesc;
+
+    public void AddAffecter(BattleObject affecter, Response response = Response.R_OK)
+    {
+        if (m_affecterDesc == null) m_affecterDesc = new List<AffecterDesc>();
+        m_affecterDesc.Add(new AffecterDesc(affecter, response));
+    }
+}
+
+public class BattleEventDesc_CardUsing : BattleEventDesc
+{
+    public BattleEventDesc_CardUsing(Card usedCard)
+    {
+        m_usedCard = usedCard;
+        m_triggerEffect = new List<BattleObject>();
+    }
+
+    public Card m_usedCard { get; private set; }
+    public List<BattleObject> m_triggerEffect;
+}
+
+public class BattleEventDesc_LifeChange : BattleEventDesc
+{
+    public BattleEventDesc_LifeChange(BattleObject modder, float orig, float amount, NumericType type)
+    {
+        m_modder = modder;
+        m_orig = orig;
+        m_origAmount = amount;
+        m_currAmount = amount;
+        m_type = type;
+    }
+
+    public BattleObject m_modder { get; private set; }
+    public float m_orig { get; private set; }
+    public float m_origAmount { get; private set; }
+    public float m_currAmount;
+    public NumericType m_type { get; private set; }
+}
+
+public class BattleEventDesc_ManaChange : BattleEventDesc
+{
+    public BattleEventDesc_ManaChange(BattleObject modder, float orig, float amount, NumericType type)
+    {
+        m_modder = modder;
+        m_orig = orig;
+        m_origAmount = amount;
+        m_currAmount = amount;
+        m_type = type;
+    }
+
+    public BattleObject m_modder { get; private set; }
+    public float m_orig { get; private set; }
+    public float m_origAmount { get; private set; }
+    public float m_currAmount;
+    public NumericType m_type { get; private set; }
+}
+
+public class BattleEventDesc_ActionChange : BattleEventDesc
+{
+    public BattleEventDesc_ActionChange(BattleObject modder, float orig, float amount, NumericType type)
+    {
+        m_modder = modder;
+        m_orig = orig;
+        m_origAmount = amount;
+        m_currAmount = amount;
+        m_type = type;
+    }
+
+    public BattleObject m_modder { get; private set; }
+    public float m_orig { get; private set; }
+    public float m_origAmount { get; private set; }
+    public float m_currAmount;
+    public NumericType m_type { get; private set; }
+}
+
+public class BattleEventDesc_ModLife : BattleEventDesc
+{
+    public BattleEventDesc_ModLife(List<BattleObject> targets, float amount, NumericType type)
+    {
+        m_targets = targets;
+        m_amount = amount;
+        m_type = type;
+        m_currAmount = new List<float>();
+    }
+
+    public List<BattleObject> m_targets { get; private set; }
+    public float m_amount { get; private set; }
+    public NumericType m_type { get; private set; }
+    // The amount each target really took, in the order of m_targets
+    public List<float> m_currAmount;
+}
+
+public class BattleEventDesc_BeginGainAction : BattleEventDesc
+{
+    public BattleEventDesc_BeginGainAction(Caster caster, float amount)
+    {
+        m_caster = caster;
+        m_origAmount = amount;
+        m_currAmount = amount;
+    }
+
+    public Caster m_caster { get; private set; }
+    public float m_origAmount { get; private set; }
+    public float m_currAmount;
+}

@@ -49,7 +49,9 @@ public class DataTableTests
         Assert.Contains(BagType.BT_P5, DB_Bag.BagMap.Keys);
         Assert.Contains(BagType.BT_Custom_09, DB_Bag.BagMap.Keys);
         Assert.Contains(BagType.BT_P5, DB_Bag.JewelryBagMap.Keys);
-        foreach (DB_Goods.GoodsType type in Enum.GetValues(typeof(DB_Goods.GoodsType)))
+        // 寶石以現金購買, 清單來自伺服器的 MerchantPackage (StoreHandler), 不在資料表
+        Assert.Empty(DB_Goods.GetGoodsList(DB_Goods.GoodsType.Stone));
+        foreach (DB_Goods.GoodsType type in new[] { DB_Goods.GoodsType.General, DB_Goods.GoodsType.Honor, DB_Goods.GoodsType.Activity })
             Assert.NotEmpty(DB_Goods.GetGoodsList(type));
         Assert.Contains(INTRO_STAGE, DB_Level.s_stageDataMap.Keys);
         Assert.Equal(TUTORIAL_STAGES, DB_Level.s_levelData.m_tutorial.m_chapterList[0].m_stageList.Select(s => s.m_id));

@@ -256,7 +256,7 @@ public class CharacterData
         var passiveSlotList = Enum.GetValues(typeof(PassiveSlot));
         foreach (var slotEnum in passiveSlotList)
         {
-            jewelryCountMap[(PassiveSlot)slotEnum] = 0;
+            jewelryCountMap.Add((PassiveSlot)slotEnum, 0);
         }
 
         List<List<int>> equippedJewelDoubleList = jewelryListData.ToDoubleList();

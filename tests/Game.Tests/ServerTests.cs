@@ -347,16 +347,18 @@ public class ServerTests : IClassFixture<GameServerFixture>
         PlayerData player = NewPlayer("信件");
         Assert.True(m_server.RegisterTutorial(player.PlayerGuid, (int)PlayerData.Flags.PF_Tutorial_Basic_Complete));
         List<Mail> mails = m_server.RequestMail(player.PlayerGuid);
-        Assert.NotEmpty(mails);
+        int index = mails.FindIndex(m => m.m_attachment != null);
+        Assert.True(index >= 0);
 
         Assert.False(m_server.GetAttachment(player.PlayerGuid, -1));
-        Assert.True(m_server.GetAttachment(player.PlayerGuid, 0));
-        Assert.False(m_server.GetAttachment(player.PlayerGuid, 0));   // 已領取
+        Assert.True(m_server.GetAttachment(player.PlayerGuid, index));
+        Assert.False(m_server.GetAttachment(player.PlayerGuid, index));   // 已領取
         PlayerData saved = Reload(player);
         Assert.True(saved.Money > player.Money || saved.Diamond > player.Diamond);
 
-        Assert.True(m_server.DeleteMail(player.PlayerGuid, 0));
-        Assert.Equal(mails.Count - 1, m_server.RequestMail(player.PlayerGuid).Count);
+        int count = m_server.RequestMail(player.PlayerGuid).Count;
+        Assert.True(m_server.DeleteMail(player.PlayerGuid, index));
+        Assert.Equal(count - 1, m_server.RequestMail(player.PlayerGuid).Count);
     }
 
     [Fact]

@@ -178,10 +178,7 @@ public class PlayerData
         }
 
         if(System.DateTime.UtcNow > m_seasonCloseTime){
-            bool fought = m_pvpData.FightCharTID > 0;
-            int honor = m_pvpData.CloseSeasonAndSettle();
-            if (fought)
-                SendCloseSeasonReward(honor, m_platformInfo.m_language);
+            SendCloseSeasonReward(m_pvpData.CloseSeasonAndSettle(), m_platformInfo.m_language);
             m_seasonCloseTime = TimeUtility.FindNextDayOfWeek(System.DateTime.UtcNow, Settings.SEASON_REFRESH_DAY);
         }
 

@@ -1832,10 +1832,7 @@ public class DataExaminer {
 	
 	public bool BeginNewSeason (PlayerData playerData) {
 		if (playerData != null) {
-			bool fought = playerData.m_pvpData.FightCharTID > 0;
-			int honor = playerData.m_pvpData.CloseSeasonAndSettle ();
-			if (fought)
-				playerData.SendCloseSeasonReward (honor, playerData.PlatformInfo.m_language);
+			playerData.SendCloseSeasonReward (playerData.m_pvpData.CloseSeasonAndSettle (), playerData.PlatformInfo.m_language);
 			playerData.m_seasonCloseTime = TimeUtility.FindNextDayOfWeek (System.DateTime.UtcNow, Settings.SEASON_REFRESH_DAY);
 			return true;
 		}

@@ -56,58 +56,36 @@ public class BattleEventDesc_CardUsing : BattleEventDesc
     public List<BattleObject> m_triggerEffect;
 }
 
-public class BattleEventDesc_LifeChange : BattleEventDesc
+// Life, mana and action changes: handlers may change m_currAmount
+public abstract class BattleEventDesc_NumericChange : BattleEventDesc
 {
-    public BattleEventDesc_LifeChange(BattleObject modder, float orig, float amount, NumericType type)
+    protected BattleEventDesc_NumericChange(BattleObject modder, float orig, float amount, NumericType type)
     {
         m_modder = modder;
         m_orig = orig;
-        m_origAmount = amount;
         m_currAmount = amount;
         m_type = type;
     }
 
     public BattleObject m_modder { get; private set; }
     public float m_orig { get; private set; }
-    public float m_origAmount { get; private set; }
     public float m_currAmount;
     public NumericType m_type { get; private set; }
 }
 
-public class BattleEventDesc_ManaChange : BattleEventDesc
+public class BattleEventDesc_LifeChange : BattleEventDesc_NumericChange
 {
-    public BattleEventDesc_ManaChange(BattleObject modder, float orig, float amount, NumericType type)
-    {
-        m_modder = modder;
-        m_orig = orig;
-        m_origAmount = amount;
-        m_currAmount = amount;
-        m_type = type;
-    }
-
-    public BattleObject m_modder { get; private set; }
-    public float m_orig { get; private set; }
-    public float m_origAmount { get; private set; }
-    public float m_currAmount;
-    public NumericType m_type { get; private set; }
+    public BattleEventDesc_LifeChange(BattleObject modder, float orig, float amount, NumericType type) : base(modder, orig, amount, type) { }
 }
 
-public class BattleEventDesc_ActionChange : BattleEventDesc
+public class BattleEventDesc_ManaChange : BattleEventDesc_NumericChange
 {
-    public BattleEventDesc_ActionChange(BattleObject modder, float orig, float amount, NumericType type)
-    {
-        m_modder = modder;
-        m_orig = orig;
-        m_origAmount = amount;
-        m_currAmount = amount;
-        m_type = type;
-    }
+    public BattleEventDesc_ManaChange(BattleObject modder, float orig, float amount, NumericType type) : base(modder, orig, amount, type) { }
+}
 
-    public BattleObject m_modder { get; private set; }
-    public float m_orig { get; private set; }
-    public float m_origAmount { get; private set; }
-    public float m_currAmount;
-    public NumericType m_type { get; private set; }
+public class BattleEventDesc_ActionChange : BattleEventDesc_NumericChange
+{
+    public BattleEventDesc_ActionChange(BattleObject modder, float orig, float amount, NumericType type) : base(modder, orig, amount, type) { }
 }
 
 public class BattleEventDesc_ModLife : BattleEventDesc

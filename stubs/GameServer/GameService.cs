@@ -550,6 +550,7 @@ namespace GameServerStandIn
             return new ReturnWheelData() { wheelData = wheel, commonBool = true };
         }
 
+        // the stand-in's own prize table: src/ names the wheel's slots (WheelData.Type) but gives no amounts
         Attachment WheelAttachment(WheelData.Type type)
         {
             switch (type)

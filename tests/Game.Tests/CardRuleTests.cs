@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Threading;
 using Newtonsoft.Json;
 
@@ -8,59 +7,6 @@ using Newtonsoft.Json;
 public class CardRuleTests
 {
     static int s_nextStageID = 770000;
-
-    // Every concrete card class of the game: the shipped CardList, and an entry for each class it does not hold yet
-    static void EnsureAllCards()
-    {
-        var list = new List<PropertyField>();
-        var have = new HashSet<string>();
-        if (UnityEngine.Resources.Load("Data/CardList") != null)
-        {
-            DB_Card.InitializeDB();
-            list.AddRange(DB_Card.GetCardList());
-        }
-        foreach (PropertyField pf in list) have.Add(pf.m_className);
-
-        int id = 70000;
-        var elements = new[] { CardElement.CE_Nature, CardElement.CE_Fire, CardElement.CE_Earth, CardElement.CE_Water, CardElement.CE_Dark };
-        foreach (Type type in CardClasses())
-        {
-            if (have.Contains(type.Name)) continue;
-            var pf = new PropertyField { m_id = ++id, m_name = type.Name, m_className = type.Name, m_element = elements[id % 5],
-                m_rarity = CardRarity.CR_Common, m_cost = 100, m_value = 100, m_castable = true, m_cyclable = true, m_attackable = true,
-                m_explanationIDList = new List<int>(), m_description = string.Empty, m_condition = string.Empty, m_story = string.Empty };
-            if (typeof(Creature).IsAssignableFrom(type)) { pf.m_type = CardType.CT_Creature; pf.m_attack = 100; pf.m_life = 200; pf.m_cost = 150; }
-            else if (typeof(Sorcery).IsAssignableFrom(type)) { pf.m_type = CardType.CT_Sorcery; pf.m_attack = 150; }
-            else if (typeof(Enchantment).IsAssignableFrom(type)) { pf.m_type = CardType.CT_Enchantment; pf.m_life = 300; pf.m_attackable = false; }
-            else if (typeof(Trap).IsAssignableFrom(type)) { pf.m_type = CardType.CT_Trap; pf.m_attack = 100; }
-            else { pf.m_type = CardType.CT_Ritual; pf.m_goal = 3; pf.m_life = 300; pf.m_attackable = false; }
-            list.Add(pf);
-        }
-        // the card ids the scripts summon or transform into
-        foreach (int named in new[] { 68, 104, 123, 124, 129, 10001, CardIDs.CI_Caltrops })
-        {
-            if (list.Exists(delegate(PropertyField pf) { return pf.m_id == named; })) continue;
-            list.Add(new PropertyField { m_id = named, m_name = "Hound", m_className = "Hound", m_type = CardType.CT_Creature, m_element = CardElement.CE_Dark,
-                m_attack = 80, m_life = 150, m_cost = 100, m_value = 50, m_castable = true, m_cyclable = true, m_attackable = true,
-                m_explanationIDList = new List<int>() });
-        }
-        string path = Path.Combine(Path.GetTempPath(), "lom-all-cards-" + Guid.NewGuid().ToString("N") + ".json");
-        File.WriteAllText(path, JsonConvert.SerializeObject(list));
-        DB_Card.InitializeDB(path);
-        File.Delete(path);
-    }
-
-    static List<Type> CardClasses()
-    {
-        var types = new List<Type>();
-        foreach (Type type in typeof(Card).Assembly.GetTypes())
-        {
-            if (typeof(Card).IsAssignableFrom(type) && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null)
-                types.Add(type);
-        }
-        types.Sort(delegate(Type a, Type b) { return string.CompareOrdinal(a.Name, b.Name); });
-        return types;
-    }
 
     static int IdOf(string className)
     {
@@ -73,7 +19,7 @@ public class CardRuleTests
     static BattleHandler MakeBattle(BattleType type, List<int> deckIDs, int seed, float life, float mana = 1000f)
     {
         if (DB_Level.s_stageDataMap == null)
-            DB_Level.InitializeDB(Path.Combine(Path.GetTempPath(), "lom-no-level-data.json"));
+            DB_Level.InitializeDB();
         var stage = new StageData();
         stage.m_battleType = type;
         stage.m_actionCost = 100;
@@ -116,7 +62,7 @@ public class CardRuleTests
 
     static void NewBattle()
     {
-        EnsureAllCards();
+        DB_Card.InitializeDB();
         var deck = new List<int>();
         for (int i = 0; i < 20; ++i) deck.Add(IdOf("Hound"));
         s_handler = MakeBattle(BattleType.BT_1Pv1M, deck, 3, 5000f);
@@ -280,13 +226,12 @@ public class CardRuleTests
     [Fact]
     public void BattleWithEveryCardClassRunsToItsEnd()
     {
-        EnsureAllCards();
+        // the shipped CardList holds every card class (DataTableTests)
+        DB_Card.InitializeDB();
         var ids = new List<int>();
         var seen = new HashSet<string>();
         foreach (PropertyField pf in DB_Card.GetCardList())
             if (seen.Add(pf.m_className)) ids.Add(pf.m_id);
-        foreach (Type type in CardClasses())
-            Assert.Contains(type.Name, seen);
 
         // life and mana enough that the libraries run out: every card is drawn and cast
         BattleHandler handler = MakeBattle(BattleType.BT_1Pv1M_Auto, ids, 11, 100000f, 100000f);

@@ -19,7 +19,7 @@ public class ScreenTests
 
     #region 物件樹
     // 依路徑建出 (或找到) 子物件, 並掛上元件
-    static Transform Node(Transform root, string path, params Type[] components)
+    internal static Transform Node(Transform root, string path, params Type[] components)
     {
         Transform t = root;
         foreach (string name in path.Split('/'))
@@ -40,7 +40,7 @@ public class ScreenTests
 
     static readonly Type[] Button = { typeof(UISprite), typeof(UILabel), typeof(UIEventListener) };
 
-    static void Click(Transform root, string path)
+    internal static void Click(Transform root, string path)
     {
         GameObject go = root.Find(path).gameObject;
         go.GetComponent<UIEventListener>().onClick(go);

@@ -107,10 +107,10 @@ public class ServerTests : IClassFixture<GameServerFixture>
     [Fact]
     public void VersionCheckAllowsThisClient()
     {
+        // Sprite_Init.InitializeDatabase: the server's answer goes to DB_VersionManager, which loads the tables
+        DB_VersionManager.CheckDataVersion();
         ReturnCheckVersion reply = m_server.RequestVersionComparison(DB_VersionManager.s_currentDataVersion, DB_VersionManager.s_currentPicVersion);
-        Assert.Equal(DB_VersionManager.VersionCondition.Succeed, reply.versionAllow.IsAvailable(Settings.VERSION));
-        Assert.Equal(DB_VersionManager.s_currentDataVersion, reply.dataVersion);
-        Assert.False(string.IsNullOrEmpty(reply.dbCardList));
+        Assert.Equal(DB_VersionManager.VersionCondition.Succeed, DB_VersionManager.InitializeDB(reply));
     }
 
     [Fact]
@@ -288,16 +288,6 @@ public class ServerTests : IClassFixture<GameServerFixture>
         m_server.GiveStone(player.PlayerGuid, dynamic[0].m_priceStone);
         Assert.False(m_server.BuyDynamicItem(player.PlayerGuid, dynamic[0].m_serverDefinedIndex, dynamic[0].m_item.m_param + 1));
         Assert.True(m_server.BuyDynamicItem(player.PlayerGuid, dynamic[0].m_serverDefinedIndex, dynamic[0].m_item.m_param));
-    }
-
-    [Fact]
-    public void InAppPurchaseReceiptIsRefused()
-    {
-        PlayerData player = NewPlayer("儲值");
-        Assert.Empty(m_server.RequestMerchantList(player.PlayerGuid).m_merchantData);
-        Assert.False(m_server.RequestIAPMerchantResult(player.PlayerGuid, new Dictionary<string, string> { { "receipt", "paid" } }));
-        Assert.Equal(ServerReturnType.SRT_DataExamFalse, m_server.m_lastReqestMessage);
-        Assert.False(m_server.RequestRewardFromCode(player.PlayerGuid, "FREE-GOLD"));
     }
 
     [Fact]

@@ -23,14 +23,6 @@ public enum BagType
    BT_P1 = 0,
    BT_P5 = 1,
    BT_P10 = 2,
-   BT_Custom_01 = 11,
-   BT_Custom_02 = 12,
-   BT_Custom_03 = 13,
-   BT_Custom_04 = 14,
-   BT_Custom_05 = 15,
-   BT_Custom_06 = 16,
-   BT_Custom_07 = 17,
-   BT_Custom_08 = 18,
    BT_Custom_09 = 19,
 }
 

@@ -19,6 +19,7 @@ public class PlayerData
         m_maxEnergy = 30;
         m_lastTimeRegen = System.DateTime.UtcNow;
         m_timeAfterRegen = TimeSpan.Zero;
+        m_seasonCloseTime = TimeUtility.FindNextDayOfWeek(System.DateTime.UtcNow, Settings.SEASON_REFRESH_DAY);
         m_level = 1;
         m_currentExp = 0;
         m_levelUpExp = DB_Curve.GetLevelUpExp(1);

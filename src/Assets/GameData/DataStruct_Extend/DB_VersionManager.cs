@@ -263,7 +263,7 @@ public static class DB_VersionManager
 		{
 			condition |= VersionCondition.ErrorUpdData;
 			try { Macro.InitializeAllDB(); }
-			catch { condition = VersionCondition.ErrorUpdData; }
+			catch { }
 		}
 
 		if (tmpCondition == VersionCondition.CanUpdate)

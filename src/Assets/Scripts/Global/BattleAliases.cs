@@ -12,23 +12,12 @@ public static class PlaceID
     public const BattlePlace PID_GROUND = BattlePlace.BP_Ground;
 }
 
-// 施法者狀態 (ProgressManager; 已死亡的施法者於其回合中停在 Finish)
-public static class BattleObjectState
-{
-    public const Caster.State BOS_DEAD = Caster.State.Finish;
-}
-
 // 元素 (PassiveAbility)
 public static class UI_CardElement
 {
     public static class CardElement
     {
-        public const global::CardElement CE_None = global::CardElement.CE_None;
         public const global::CardElement CE_Nature = global::CardElement.CE_Nature;
-        public const global::CardElement CE_Fire = global::CardElement.CE_Fire;
-        public const global::CardElement CE_Earth = global::CardElement.CE_Earth;
-        public const global::CardElement CE_Water = global::CardElement.CE_Water;
         public const global::CardElement CE_Dark = global::CardElement.CE_Dark;
-        public const global::CardElement CE_All = global::CardElement.CE_All;
     }
 }

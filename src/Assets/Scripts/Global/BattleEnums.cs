@@ -192,11 +192,6 @@ public enum CardType
 public enum CardTypeMask
 {
     CTM_None = 0,
-    CTM_Creature = 1 << CardType.CT_Creature,
-    CTM_Sorcery = 1 << CardType.CT_Sorcery,
-    CTM_Enchantment = 1 << CardType.CT_Enchantment,
-    CTM_Trap = 1 << CardType.CT_Trap,
-    CTM_Ritual = 1 << CardType.CT_Ritual,
 }
 
 // 稀有度 (stored in data)

@@ -13,7 +13,6 @@ public class Team : BattleObject
     public static class ID
     {
         public const TeamID ID_0 = TeamID.TID_Ally;
-        public const TeamID ID_1 = TeamID.TID_Target;
     }
 
     public Team()

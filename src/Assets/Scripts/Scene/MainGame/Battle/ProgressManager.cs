@@ -243,7 +243,7 @@ public class ProgressManager : SilentBehaviour
 	{
 		var eventDesc = ( BattleEventDesc_PlaceChange )eventParam.m_eventDesc;
 		var card = ( Card )eventParam.m_invoker;
-		if( card.GetCaster().m_state != BattleObjectState.BOS_DEAD )
+		if( !card.GetCaster().m_dead )
 		{
 			if( eventDesc.m_origPlace is Hand &&
 				!( eventDesc.m_finalPlace is Hand ) )

@@ -18,7 +18,6 @@ namespace Facebook.Unity
 
 	public interface ILoginResult : IResult
 	{
-		AccessToken AccessToken { get; }
 	}
 
 	public class AccessToken
@@ -37,7 +36,6 @@ namespace Facebook.Unity
 		public string Error { get { return null; } }
 		public string RawResult { get { return "{\"cancelled\":true}"; } }
 		public bool Cancelled { get { return true; } }
-		public AccessToken AccessToken { get { return null; } }
 	}
 
 	public static class FB

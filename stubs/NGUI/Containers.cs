@@ -6,14 +6,9 @@ using UnityEngine;
 
 public class UIPanel : MonoBehaviour
 {
-	float mAlpha = 1f;
 	Vector2 mClipOffset = Vector2.zero;
 
-	public float alpha
-	{
-		get { return mAlpha; }
-		set { mAlpha = Mathf.Clamp01(value); }
-	}
+	public float alpha { get; set; }
 
 	// offset of the clipping region: a scroll view moves the panel one way and the clip region the other
 	public Vector2 clipOffset
@@ -67,33 +62,14 @@ public class UIScrollView : MonoBehaviour
 public class UIProgressBar : MonoBehaviour
 {
 	public UIWidget foregroundWidget;
-	public List<EventDelegate> onChange = new List<EventDelegate>();
 
 	float mValue = 1f;
 
-	// 0..1; a change shows on the foreground and runs onChange
+	// 0..1
 	public float value
 	{
 		get { return mValue; }
-		set
-		{
-			float val = Mathf.Clamp01(value);
-			if (mValue == val)
-				return;
-
-			mValue = val;
-			ForceUpdate();
-			if (EventDelegate.IsValid(onChange))
-				EventDelegate.Execute(onChange);
-		}
-	}
-
-	// shows the value on the foreground widget
-	void ForceUpdate()
-	{
-		UIBasicSprite sprite = foregroundWidget as UIBasicSprite;
-		if (sprite != null)
-			sprite.fillAmount = mValue;
+		set { mValue = Mathf.Clamp01(value); }
 	}
 }
 
@@ -105,11 +81,8 @@ public class UIGrid : MonoBehaviour
 {
 	public enum Sorting
 	{
-		None,
-		Alphabetic,
-		Horizontal,
-		Vertical,
-		Custom,
+		None = 0,
+		Custom = 4,
 	}
 
 	public Sorting sorting = Sorting.None;
@@ -119,13 +92,13 @@ public class UIGrid : MonoBehaviour
 	public bool hideInactive = false;
 	public System.Comparison<Transform> onCustomSort;
 
-	protected virtual void Start()
+	void Start()
 	{
 		Reposition();
 	}
 
 	// the children in the order the grid lays them out
-	public List<Transform> GetChildList()
+	List<Transform> GetChildList()
 	{
 		Transform myTrans = transform;
 		List<Transform> list = new List<Transform>();
@@ -136,16 +109,9 @@ public class UIGrid : MonoBehaviour
 				list.Add(t);
 		}
 
-		if (sorting == Sorting.Alphabetic) list.Sort(SortByName);
-		else if (sorting == Sorting.Horizontal) list.Sort(SortHorizontal);
-		else if (sorting == Sorting.Vertical) list.Sort(SortVertical);
-		else if (sorting == Sorting.Custom && onCustomSort != null) list.Sort(onCustomSort);
+		if (sorting == Sorting.Custom && onCustomSort != null) list.Sort(onCustomSort);
 		return list;
 	}
-
-	static int SortByName(Transform a, Transform b) { return string.CompareOrdinal(a.name, b.name); }
-	static int SortHorizontal(Transform a, Transform b) { return a.localPosition.x.CompareTo(b.localPosition.x); }
-	static int SortVertical(Transform a, Transform b) { return b.localPosition.y.CompareTo(a.localPosition.y); }
 
 	// places the children cell by cell: maxPerLine cells per row (0: one row), rows go down
 	public virtual void Reposition()
@@ -153,7 +119,7 @@ public class UIGrid : MonoBehaviour
 		ResetPosition(GetChildList());
 	}
 
-	protected void ResetPosition(List<Transform> list)
+	void ResetPosition(List<Transform> list)
 	{
 		int x = 0;
 		int y = 0;
@@ -174,7 +140,7 @@ public class UIGrid : MonoBehaviour
 
 public class UITable : MonoBehaviour
 {
-	protected virtual void Start()
+	void Start()
 	{
 		Reposition();
 	}

@@ -49,35 +49,14 @@ public class UIEventListener : MonoBehaviour
 		if (onClick != null)
 			onClick(gameObject);
 	}
-
-	void OnPress(bool isPressed)
-	{
-		if (onPress != null)
-			onPress(gameObject, isPressed);
-	}
-
-	// the object's listener, added the first time
-	static public UIEventListener Get(GameObject go)
-	{
-		UIEventListener listener = go.GetComponent<UIEventListener>();
-		if (listener == null)
-			listener = go.AddComponent<UIEventListener>();
-		return listener;
-	}
 }
 
 public class UIToggle : MonoBehaviour
 {
-	// the toggles that are enabled (a group is looked up among them)
-	static List<UIToggle> s_list = new List<UIToggle>();
-
 	// the toggle whose onChange delegates are running
 	static public UIToggle current;
 
-	// toggles of the same non-zero group are exclusive: checking one unchecks the others
-	public int group = 0;
-	public bool startsActive = false;
-	public bool optionCanBeNone = false;
+	bool startsActive = false;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 
 	bool mIsActive = true;
@@ -90,19 +69,9 @@ public class UIToggle : MonoBehaviour
 		{
 			if (!mStarted)
 				startsActive = value;
-			else if (group == 0 || value || optionCanBeNone)
+			else
 				Set(value);
 		}
-	}
-
-	void OnEnable()
-	{
-		s_list.Add(this);
-	}
-
-	void OnDisable()
-	{
-		s_list.Remove(this);
 	}
 
 	void Start()
@@ -130,18 +99,6 @@ public class UIToggle : MonoBehaviour
 		if (mIsActive == state)
 			return;
 
-		if (group != 0 && state)
-		{
-			for (int i = 0; i < s_list.Count; )
-			{
-				UIToggle other = s_list[i];
-				if (other != this && other.group == group)
-					other.Set(false);
-				if (s_list.Count > i && s_list[i] == other)
-					++i;
-			}
-		}
-
 		mIsActive = state;
 
 		if (current == null)
@@ -156,101 +113,21 @@ public class UIToggle : MonoBehaviour
 
 public class UIInput : MonoBehaviour
 {
-	// the label that shows what was typed
-	public UILabel label;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
-
-	string mValue = "";
-
-	void Awake()
-	{
-		if (label == null)
-			label = GetComponentInChildren<UILabel>();
-	}
-
-	// what was typed: shown on the label, onChange runs when it changes
-	public string value
-	{
-		get { return mValue; }
-		set
-		{
-			if (value == null)
-				value = "";
-			if (mValue == value)
-				return;
-
-			mValue = value;
-			if (label != null)
-				label.text = value;
-
-			if (EventDelegate.IsValid(onChange))
-				EventDelegate.Execute(onChange);
-		}
-	}
 }
 
-// An object the player drags and drops onto another (the drop surface becomes its parent).
+// An object the player drags and drops onto another: there is no pointer here, so no drag ever starts.
 public class UIDragDropItem : MonoBehaviour
 {
 	// can the item be dragged now
 	public bool interactable = true;
 
-	protected Transform mParent;
-	protected bool mDragging = false;
-
 	protected virtual void OnDisable()
 	{
-		if (mDragging)
-			StopDragging(null);
-	}
-
-	// drag messages (sent by the pointer through UICamera.Notify)
-	protected virtual void OnDragStart()
-	{
-		if (!interactable || !enabled || mDragging)
-			return;
-		mDragging = true;
-		OnDragDropStart();
-	}
-
-	protected virtual void OnDrag(Vector2 delta)
-	{
-		if (mDragging)
-			transform.localPosition += new Vector3(delta.x, delta.y, 0f);
-	}
-
-	protected virtual void OnDragEnd()
-	{
-		if (mDragging)
-			StopDragging(UICamera.currentTouch.current);
-	}
-
-	public void StopDragging(GameObject surface)
-	{
-		mDragging = false;
-		OnDragDropRelease(surface);
 	}
 
 	protected virtual void OnDragDropStart()
 	{
-		mParent = transform.parent;
-	}
-
-	// dropped on a surface: the surface becomes the parent; dropped on nothing: back to where it came from
-	protected virtual void OnDragDropRelease(GameObject surface)
-	{
-		if (surface != null)
-		{
-			transform.parent = surface.transform;
-			Vector3 pos = transform.localPosition;
-			pos.z = 0f;
-			transform.localPosition = pos;
-		}
-		else
-		{
-			transform.parent = mParent;
-		}
-		OnDragDropEnd();
 	}
 
 	protected virtual void OnDragDropEnd()

@@ -23,7 +23,7 @@ public class EventDelegate
 	bool mCached = false;
 
 	// dropped from its list once it has run
-	public bool oneShot = false;
+	internal bool oneShot = false;
 
 	public EventDelegate(Callback call)
 	{
@@ -121,7 +121,7 @@ public class EventDelegate
 		return mCallback == null && ReferenceEquals(mTarget, del.mTarget) && mMethodName == del.mMethodName;
 	}
 
-	static public bool IsValid(List<EventDelegate> list)
+	static internal bool IsValid(List<EventDelegate> list)
 	{
 		if (list != null)
 		{
@@ -136,7 +136,7 @@ public class EventDelegate
 	}
 
 	// runs every delegate of the list in order; one-shot ones are removed after running
-	static public void Execute(List<EventDelegate> list)
+	static internal void Execute(List<EventDelegate> list)
 	{
 		if (list == null)
 			return;
@@ -237,7 +237,7 @@ public static class NGUITools
 public static class NGUIMath
 {
 	// where the pivot sits inside a widget: x 0 (left) .. 1 (right), y 0 (bottom) .. 1 (top)
-	static public Vector2 GetPivotOffset(UIWidget.Pivot pv)
+	static internal Vector2 GetPivotOffset(UIWidget.Pivot pv)
 	{
 		Vector2 v = Vector2.zero;
 
@@ -302,7 +302,7 @@ public static class NGUIMath
 	}
 
 	// the share of the way a spring covers in deltaTime
-	static public float SpringLerp(float strength, float deltaTime)
+	static float SpringLerp(float strength, float deltaTime)
 	{
 		if (deltaTime > 1f) deltaTime = 1f;
 		int ms = Mathf.RoundToInt(deltaTime * 1000f);
@@ -313,7 +313,7 @@ public static class NGUIMath
 		return cumulative;
 	}
 
-	static public Vector3 SpringLerp(Vector3 from, Vector3 to, float strength, float deltaTime)
+	static internal Vector3 SpringLerp(Vector3 from, Vector3 to, float strength, float deltaTime)
 	{
 		return Vector3.Lerp(from, to, SpringLerp(strength, deltaTime));
 	}

@@ -11,7 +11,6 @@ namespace AnimationOrTween
 	public enum Direction
 	{
 		Reverse = -1,
-		Toggle = 0,
 		Forward = 1,
 	}
 }
@@ -19,7 +18,7 @@ namespace AnimationOrTween
 public abstract class UITweener : MonoBehaviour
 {
 	// the tween whose onFinished delegates are running
-	static public UITweener current;
+	static UITweener current;
 
 	public float duration = 1f;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
@@ -54,12 +53,12 @@ public abstract class UITweener : MonoBehaviour
 		get { return amountPerDelta < 0f ? Direction.Reverse : Direction.Forward; }
 	}
 
-	protected virtual void Start()
+	void Start()
 	{
 		Update();
 	}
 
-	protected virtual void Update()
+	void Update()
 	{
 		// NGUI tweens ignore the time scale by default: they run on real time
 		float delta = RealTime.deltaTime;
@@ -120,7 +119,7 @@ public abstract class UITweener : MonoBehaviour
 		Update();
 	}
 
-	protected abstract void OnUpdate(float factor, bool isFinished);
+	internal abstract void OnUpdate(float factor, bool isFinished);
 }
 
 public class TweenPosition : UITweener
@@ -128,60 +127,40 @@ public class TweenPosition : UITweener
 	public Vector3 from;
 	public Vector3 to;
 
-	public Vector3 value
+	internal override void OnUpdate(float factor, bool isFinished)
 	{
-		get { return transform.localPosition; }
-		set { transform.localPosition = value; }
-	}
-
-	protected override void OnUpdate(float factor, bool isFinished)
-	{
-		value = from * (1f - factor) + to * factor;
+		transform.localPosition = from * (1f - factor) + to * factor;
 	}
 }
 
 public class TweenAlpha : UITweener
 {
-	public float from = 1f;
-	public float to = 1f;
+	float from = 1f;
+	float to = 1f;
 
-	// the alpha of the widget or panel on the same object
-	public float value
+	// sets the alpha of the widget or panel on the same object
+	internal override void OnUpdate(float factor, bool isFinished)
 	{
-		get
+		float value = Mathf.Lerp(from, to, factor);
+		UIWidget w = GetComponent<UIWidget>();
+		if (w != null)
 		{
-			UIWidget w = GetComponent<UIWidget>();
-			if (w != null) return w.alpha;
-			UIPanel p = GetComponent<UIPanel>();
-			return p != null ? p.alpha : 1f;
+			w.alpha = value;
+			return;
 		}
-		set
-		{
-			UIWidget w = GetComponent<UIWidget>();
-			if (w != null)
-			{
-				w.alpha = value;
-				return;
-			}
-			UIPanel p = GetComponent<UIPanel>();
-			if (p != null)
-				p.alpha = value;
-		}
-	}
-
-	protected override void OnUpdate(float factor, bool isFinished)
-	{
-		value = Mathf.Lerp(from, to, factor);
+		UIPanel p = GetComponent<UIPanel>();
+		if (p != null)
+			p.alpha = value;
 	}
 }
 
 // Springs a scroll view's panel to a position: the panel moves, its clip region moves the other way.
 public class SpringPanel : MonoBehaviour
 {
-	public Vector3 target = Vector3.zero;
+	Vector3 target = Vector3.zero;
 	public float strength = 10f;
 
-	protected virtual void Update()
+	void Update()
 	{
 		float delta = RealTime.deltaTime;
 		Vector3 before = transform.localPosition;
@@ -221,10 +200,10 @@ public class SpringPanel : MonoBehaviour
 // Springs an object's local position to a target.
 public class SpringPosition : MonoBehaviour
 {
-	public Vector3 target = Vector3.zero;
-	public float strength = 10f;
+	Vector3 target = Vector3.zero;
+	float strength = 10f;
 
-	protected virtual void Update()
+	void Update()
 	{
 		float delta = RealTime.deltaTime;
 		Vector3 after = NGUIMath.SpringLerp(transform.localPosition, target, strength, delta);

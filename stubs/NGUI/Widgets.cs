@@ -18,11 +18,11 @@ public class UIWidget : MonoBehaviour
 		BottomRight,
 	}
 
-	protected Color mColor = Color.white;
-	protected Pivot mPivot = Pivot.Center;
-	protected int mWidth = 100;
-	protected int mHeight = 100;
-	protected int mDepth = 0;
+	Color mColor = Color.white;
+	Pivot mPivot = Pivot.Center;
+	int mWidth = 100;
+	int mHeight = 100;
+	int mDepth = 0;
 
 	public Color color
 	{
@@ -76,14 +76,11 @@ public class UILabel : UIWidget
 {
 	public enum Overflow
 	{
-		ShrinkContent,
-		ClampContent,
-		ResizeFreely,
-		ResizeHeight,
+		ResizeFreely = 2,
+		ResizeHeight = 3,
 	}
 
 	string mText = "";
-	Overflow mOverflow = Overflow.ShrinkContent;
 
 	public string text
 	{
@@ -91,11 +88,7 @@ public class UILabel : UIWidget
 		set { mText = value == null ? "" : value; }
 	}
 
-	public Overflow overflowMethod
-	{
-		get { return mOverflow; }
-		set { mOverflow = value; }
-	}
+	public Overflow overflowMethod { get; set; }
 
 	public UIFont bitmapFont;
 }
@@ -106,25 +99,9 @@ public abstract class UIBasicSprite : UIWidget
 	{
 		Nothing,
 		Horizontally,
-		Vertically,
-		Both,
 	}
 
-	protected Flip mFlip = Flip.Nothing;
-	protected float mFillAmount = 1f;
-
-	public Flip flip
-	{
-		get { return mFlip; }
-		set { mFlip = value; }
-	}
-
-	// how much of the sprite is shown (a progress bar's foreground)
-	public float fillAmount
-	{
-		get { return mFillAmount; }
-		set { mFillAmount = Mathf.Clamp01(value); }
-	}
+	public Flip flip { get; set; }
 }
 
 public class UISprite : UIBasicSprite

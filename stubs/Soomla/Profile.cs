@@ -8,7 +8,6 @@ namespace Soomla.Profile
 	// a social network; ToString gives its name in lower case ("twitter")
 	public sealed class Provider
 	{
-		public static readonly Provider FACEBOOK = new Provider("facebook");
 		public static readonly Provider GOOGLE = new Provider("google");
 		public static readonly Provider TWITTER = new Provider("twitter");
 

@@ -20,14 +20,10 @@ namespace Soomla.Store
 
 	public abstract class VirtualItem
 	{
-		public string Name;
-		public string Description;
 		public string ItemId;
 
-		protected VirtualItem(string name, string description, string itemId)
+		internal VirtualItem(string name, string description, string itemId)
 		{
-			Name = name;
-			Description = description;
 			ItemId = itemId;
 		}
 	}
@@ -48,7 +44,7 @@ namespace Soomla.Store
 	// paid with real money on the market, under the market's product id
 	public class PurchaseWithMarket : PurchaseType
 	{
-		public MarketItem MarketItem;
+		internal MarketItem MarketItem;
 
 		public PurchaseWithMarket(string productId, double price)
 		{
@@ -59,13 +55,8 @@ namespace Soomla.Store
 	// paid with another virtual item (a currency) of the game
 	public class PurchaseWithVirtualItem : PurchaseType
 	{
-		public string TargetItemId;
-		public int Amount;
-
 		public PurchaseWithVirtualItem(string targetItemId, int amount)
 		{
-			TargetItemId = targetItemId;
-			Amount = amount;
 		}
 	}
 
@@ -78,7 +69,7 @@ namespace Soomla.Store
 		public string MarketCurrencyCode;
 		public long MarketPriceMicros;
 
-		public MarketItem(string productId, double price)
+		internal MarketItem(string productId, double price)
 		{
 			ProductId = productId;
 			Price = price;
@@ -87,9 +78,9 @@ namespace Soomla.Store
 
 	public abstract class PurchasableVirtualItem : VirtualItem
 	{
-		public PurchaseType PurchaseType;
+		internal PurchaseType PurchaseType;
 
-		protected PurchasableVirtualItem(string name, string description, string itemId, PurchaseType purchaseType)
+		internal PurchasableVirtualItem(string name, string description, string itemId, PurchaseType purchaseType)
 			: base(name, description, itemId)
 		{
 			PurchaseType = purchaseType;
@@ -98,20 +89,15 @@ namespace Soomla.Store
 
 	public class VirtualCurrencyPack : PurchasableVirtualItem
 	{
-		public int CurrencyAmount;
-		public string CurrencyItemId;
-
 		public VirtualCurrencyPack(string name, string description, string itemId, int currencyAmount, string currencyItemId, PurchaseType purchaseType)
 			: base(name, description, itemId, purchaseType)
 		{
-			CurrencyAmount = currencyAmount;
-			CurrencyItemId = currencyItemId;
 		}
 	}
 
 	public abstract class VirtualGood : PurchasableVirtualItem
 	{
-		protected VirtualGood(string name, string description, string itemId, PurchaseType purchaseType)
+		internal VirtualGood(string name, string description, string itemId, PurchaseType purchaseType)
 			: base(name, description, itemId, purchaseType)
 		{
 		}
@@ -137,13 +123,8 @@ namespace Soomla.Store
 
 	public class VirtualCategory
 	{
-		public string Name;
-		public List<string> GoodItemIds;
-
 		public VirtualCategory(string name, List<string> goodItemIds)
 		{
-			Name = name;
-			GoodItemIds = goodItemIds;
 		}
 	}
 

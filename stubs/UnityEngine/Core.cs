@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine), written for this project: only the members the game calls.
-// Core objects: Object (Unity's == null semantics, Destroy, Instantiate, DontDestroyOnLoad, FindObjectOfType),
-// GameObject, Component, Behaviour, MonoBehaviour (messages called by reflection, coroutines, Invoke) and Transform.
+// Core objects: Object (Unity's == null semantics, Destroy, Instantiate, DontDestroyOnLoad),
+// GameObject, Component, Behaviour, MonoBehaviour (messages called by reflection, coroutines) and Transform.
 // The frames are driven by PlayerLoopHost (PlayerLoop.cs).
 using System;
 using System.Collections;
@@ -9,9 +9,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-
-	public enum Space { World = 0, Self = 1 }
+	public enum SendMessageOptions { DontRequireReceiver = 1 }
 
 	public class Object
 	{
@@ -34,8 +32,6 @@ namespace UnityEngine
 
 		internal virtual string GetName() { return m_name; }
 		internal virtual void SetName(string value) { m_name = value; }
-
-		public int GetInstanceID() { return m_instanceID; }
 
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 		public override bool Equals(object other)
@@ -60,12 +56,8 @@ namespace UnityEngine
 		public static bool operator !=(Object x, Object y) { return !(x == y); }
 		public static implicit operator bool(Object exists) { return IsAlive(exists); }
 
-		// Destroy happens at the end of the current frame (or after t seconds of game time).
-		public static void Destroy(Object obj) { Destroy(obj, 0f); }
-		public static void Destroy(Object obj, float t) { PlayerLoopHost.ScheduleDestroy(obj, t); }
-		public static void DestroyImmediate(Object obj) { PlayerLoopHost.DestroyNow(obj); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { PlayerLoopHost.DestroyNow(obj); }
-		public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
+		// Destroy happens at the end of the current frame.
+		public static void Destroy(Object obj) { PlayerLoopHost.ScheduleDestroy(obj); }
 
 		public static void DontDestroyOnLoad(Object target)
 		{
@@ -79,43 +71,7 @@ namespace UnityEngine
 			go.transform.root.gameObject.m_dontDestroyOnLoad = true;
 		}
 
-		public static Object Instantiate(Object original) { return Cloner.Instantiate(original, null, false, false, Vector3.zero, Quaternion.identity); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Instantiate(original, null, false, true, position, rotation); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Cloner.Instantiate(original, parent, true, true, position, rotation); }
-		public static Object Instantiate(Object original, Transform parent) { return Cloner.Instantiate(original, parent, false, false, Vector3.zero, Quaternion.identity); }
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Cloner.Instantiate(original, parent, instantiateInWorldSpace, false, Vector3.zero, Quaternion.identity); }
-		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Instantiate((Object)original, position, rotation, parent); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Instantiate((Object)original, parent, worldPositionStays); }
-
-		// Like Unity: only objects that are active in the hierarchy are found.
-		public static Object FindObjectOfType(Type type)
-		{
-			Object[] all = FindObjectsOfType(type);
-			return all.Length > 0 ? all[0] : null;
-		}
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			List<Object> found = new List<Object>();
-			foreach (GameObject go in PlayerLoopHost.s_gameObjects.ToArray())
-			{
-				if (!IsAlive(go) || !go.activeInHierarchy) continue;
-				if (type.IsAssignableFrom(typeof(GameObject))) { found.Add(go); continue; }
-				foreach (Component c in go.m_components)
-					if (IsAlive(c) && type.IsInstanceOfType(c)) found.Add(c);
-			}
-			return found.ToArray();
-		}
-		public static T[] FindObjectsOfType<T>() where T : Object
-		{
-			Object[] all = FindObjectsOfType(typeof(T));
-			T[] result = new T[all.Length];
-			for (int i = 0; i < all.Length; i++) result[i] = (T)all[i];
-			return result;
-		}
+		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original); }
 
 		internal Object ShallowClone() { Object o = (Object)MemberwiseClone(); o.m_instanceID = ++s_nextInstanceID; o.m_destroyed = false; return o; }
 	}
@@ -126,7 +82,6 @@ namespace UnityEngine
 		internal List<Component> m_components = new List<Component>();
 		internal bool m_activeSelf = true;
 		internal bool m_dontDestroyOnLoad;
-		string m_tag = "Untagged";
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
@@ -143,10 +98,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return m_transform; } }
-		public GameObject gameObject { get { return this; } }
-		public string tag { get { return m_tag; } set { m_tag = value; } }
-		public int layer { get; set; }
-		public bool CompareTag(string tag) { return m_tag == tag; }
 
 		public bool activeSelf { get { return m_activeSelf; } }
 		public bool activeInHierarchy
@@ -158,7 +109,6 @@ namespace UnityEngine
 				return ReferenceEquals(p, null) || p.gameObject.activeInHierarchy;
 			}
 		}
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
 		public void SetActive(bool value)
 		{
@@ -179,7 +129,7 @@ namespace UnityEngine
 			if (componentType == typeof(Transform)) return m_transform;
 			foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				foreach (Type t in new Type[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+				foreach (Type t in new Type[] { req.m_Type0, req.m_Type1 })
 					if (t != null && GetComponent(t) == null) AddComponent(t);
 			}
 			Component c = (Component)Activator.CreateInstance(componentType, true);
@@ -195,21 +145,15 @@ namespace UnityEngine
 		}
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
-		public Component GetComponent(Type type)
+		internal Component GetComponent(Type type)
 		{
 			foreach (Component c in m_components)
 				if (IsAlive(c) && type.IsInstanceOfType(c)) return c;
 			return null;
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in m_components)
-				if (IsAlive(c) && (c.GetType().Name == type || c.GetType().FullName == type)) return c;
-			return null;
-		}
 
-		public Component[] GetComponents(Type type)
+		Component[] GetComponents(Type type)
 		{
 			List<Component> list = new List<Component>();
 			foreach (Component c in m_components)
@@ -217,10 +161,8 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 		public T[] GetComponents<T>() { return Cast<T>(GetComponents(typeof(T))); }
-		public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
 
-		public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
-		public Component GetComponentInChildren(Type type, bool includeInactive)
+		Component GetComponentInChildren(Type type, bool includeInactive)
 		{
 			if (!includeInactive && !activeInHierarchy) return null;
 			Component c = GetComponent(type);
@@ -233,10 +175,8 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T), false); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
 
-		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
+		Component[] GetComponentsInChildren(Type type, bool includeInactive)
 		{
 			List<Component> list = new List<Component>();
 			CollectInChildren(type, includeInactive, list);
@@ -252,7 +192,7 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>() { return Cast<T>(GetComponentsInChildren(typeof(T), false)); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Cast<T>(GetComponentsInChildren(typeof(T), includeInactive)); }
 
-		public Component GetComponentInParent(Type type)
+		Component GetComponentInParent(Type type)
 		{
 			for (Transform t = m_transform; !ReferenceEquals(t, null); t = t.m_parent)
 			{
@@ -262,17 +202,7 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
-		public Component[] GetComponentsInParent(Type type, bool includeInactive)
-		{
-			List<Component> list = new List<Component>();
-			for (Transform t = m_transform; !ReferenceEquals(t, null); t = t.m_parent)
-				if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents(type));
-			return list.ToArray();
-		}
-		public T[] GetComponentsInParent<T>() { return Cast<T>(GetComponentsInParent(typeof(T), false)); }
-		public T[] GetComponentsInParent<T>(bool includeInactive) { return Cast<T>(GetComponentsInParent(typeof(T), includeInactive)); }
-
+		internal T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
 		internal static T[] Cast<T>(Component[] comps)
 		{
 			T[] r = new T[comps.Length];
@@ -280,38 +210,16 @@ namespace UnityEngine
 			return r;
 		}
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		// Like Unity, inactive objects get no messages.
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			if (m_destroyed || !activeInHierarchy) return;
-			bool received = false;
 			foreach (Component c in m_components.ToArray())
 			{
 				MonoBehaviour mb = c as MonoBehaviour;
-				if (IsAlive(mb) && PlayerLoopHost.SendUserMessage(mb, methodName, value)) received = true;
+				if (IsAlive(mb)) PlayerLoopHost.SendUserMessage(mb, methodName, value);
 			}
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			if (!activeInHierarchy) return;
-			SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-			foreach (Transform child in m_transform.m_children.ToArray())
-				child.gameObject.BroadcastMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-		}
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-		{
-			for (Transform t = m_transform; !ReferenceEquals(t, null); t = t.m_parent)
-				t.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-		}
-		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.DontRequireReceiver); }
 
 		// Finds an active GameObject by name, or by path ("a/b", "/root/child").
 		public static GameObject Find(string name)
@@ -336,19 +244,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			GameObject[] all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
-		}
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> list = new List<GameObject>();
-			foreach (GameObject go in PlayerLoopHost.s_gameObjects.ToArray())
-				if (IsAlive(go) && go.m_tag == tag && go.activeInHierarchy) list.Add(go);
-			return list.ToArray();
-		}
 	}
 
 	public class Component : Object
@@ -357,42 +252,16 @@ namespace UnityEngine
 
 		public GameObject gameObject { get { return m_gameObject; } }
 		public Transform transform { get { return ReferenceEquals(m_gameObject, null) ? null : m_gameObject.m_transform; } }
-		public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
-		public bool CompareTag(string tag) { return m_gameObject.CompareTag(tag); }
 
 		internal override string GetName() { return ReferenceEquals(m_gameObject, null) ? m_name : m_gameObject.m_name; }
 		internal override void SetName(string value) { if (ReferenceEquals(m_gameObject, null)) m_name = value; else m_gameObject.m_name = value; }
 
 		public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
 		public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
-		public Component GetComponent(string type) { return m_gameObject.GetComponent(type); }
-		public Component[] GetComponents(Type type) { return m_gameObject.GetComponents(type); }
 		public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
-		public void GetComponents<T>(List<T> results) { m_gameObject.GetComponents<T>(results); }
-		public Component GetComponentInChildren(Type t) { return m_gameObject.GetComponentInChildren(t); }
-		public Component GetComponentInChildren(Type t, bool includeInactive) { return m_gameObject.GetComponentInChildren(t, includeInactive); }
-		public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentInChildren<T>(includeInactive); }
-		public Component[] GetComponentsInChildren(Type t) { return m_gameObject.GetComponentsInChildren(t); }
-		public Component[] GetComponentsInChildren(Type t, bool includeInactive) { return m_gameObject.GetComponentsInChildren(t, includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return m_gameObject.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
-		public Component GetComponentInParent(Type t) { return m_gameObject.GetComponentInParent(t); }
 		public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
-		public Component[] GetComponentsInParent(Type t, bool includeInactive) { return m_gameObject.GetComponentsInParent(t, includeInactive); }
-		public T[] GetComponentsInParent<T>() { return m_gameObject.GetComponentsInParent<T>(); }
-		public T[] GetComponentsInParent<T>(bool includeInactive) { return m_gameObject.GetComponentsInParent<T>(includeInactive); }
-
-		public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, SendMessageOptions options) { m_gameObject.SendMessage(methodName, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_gameObject.SendMessage(methodName, value, options); }
-		public void BroadcastMessage(string methodName) { m_gameObject.BroadcastMessage(methodName); }
-		public void BroadcastMessage(string methodName, object parameter) { m_gameObject.BroadcastMessage(methodName, parameter); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { m_gameObject.BroadcastMessage(methodName, options); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { m_gameObject.BroadcastMessage(methodName, parameter, options); }
-		public void SendMessageUpwards(string methodName) { m_gameObject.SendMessageUpwards(methodName); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { m_gameObject.SendMessageUpwards(methodName, value, options); }
 	}
 
 	public class Behaviour : Component
@@ -412,7 +281,6 @@ namespace UnityEngine
 				else PlayerLoopHost.Disable(mb);
 			}
 		}
-		public bool isActiveAndEnabled { get { return m_enabled && !ReferenceEquals(m_gameObject, null) && m_gameObject.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -421,13 +289,7 @@ namespace UnityEngine
 		internal bool m_started;
 		internal bool m_onEnabled;
 
-		public bool useGUILayout { get; set; }
-
-		public static void print(object message) { Debug.Log(message); }
-
-		public Coroutine StartCoroutine(IEnumerator routine) { return PlayerLoopHost.StartCoroutine(this, routine, null); }
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
+		public Coroutine StartCoroutine(IEnumerator routine) { return PlayerLoopHost.StartCoroutine(this, routine); }
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
 			MethodInfo m = MessageCache.FindMethod(GetType(), methodName, value);
@@ -437,19 +299,8 @@ namespace UnityEngine
 				return null;
 			}
 			IEnumerator routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new object[] { value });
-			return PlayerLoopHost.StartCoroutine(this, routine, methodName);
+			return PlayerLoopHost.StartCoroutine(this, routine);
 		}
-		public void StopCoroutine(IEnumerator routine) { PlayerLoopHost.StopCoroutines(this, routine, null, null); }
-		public void StopCoroutine(Coroutine routine) { PlayerLoopHost.StopCoroutines(this, null, routine, null); }
-		public void StopCoroutine(string methodName) { PlayerLoopHost.StopCoroutines(this, null, null, methodName); }
-		public void StopAllCoroutines() { PlayerLoopHost.StopAllCoroutines(this); }
-
-		public void Invoke(string methodName, float time) { PlayerLoopHost.AddInvoke(this, methodName, time, -1f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { PlayerLoopHost.AddInvoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { PlayerLoopHost.CancelInvoke(this, null); }
-		public void CancelInvoke(string methodName) { PlayerLoopHost.CancelInvoke(this, methodName); }
-		public bool IsInvoking() { return PlayerLoopHost.IsInvoking(this, null); }
-		public bool IsInvoking(string methodName) { return PlayerLoopHost.IsInvoking(this, methodName); }
 	}
 
 	public class Transform : Component, IEnumerable
@@ -465,29 +316,23 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return m_localPosition; } set { m_localPosition = value; } }
 		public Quaternion localRotation { get { return m_localRotation; } set { m_localRotation = value; } }
 		public Vector3 localScale { get { return m_localScale; } set { m_localScale = value; } }
-		public Vector3 localEulerAngles { get { return m_localRotation.eulerAngles; } set { m_localRotation = Quaternion.Euler(value); } }
 
 		public Vector3 position
 		{
 			get { return ReferenceEquals(m_parent, null) ? m_localPosition : m_parent.TransformPoint(m_localPosition); }
 			set { m_localPosition = ReferenceEquals(m_parent, null) ? value : m_parent.InverseTransformPoint(value); }
 		}
-		public Quaternion rotation
+		internal Quaternion rotation
 		{
 			get { return ReferenceEquals(m_parent, null) ? m_localRotation : m_parent.rotation * m_localRotation; }
 			set { m_localRotation = ReferenceEquals(m_parent, null) ? value : Quaternion.Inverse(m_parent.rotation) * value; }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale
 		{
 			get { return ReferenceEquals(m_parent, null) ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale); }
 		}
 
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
-
-		public Matrix4x4 localToWorldMatrix
+		Matrix4x4 localToWorldMatrix
 		{
 			get
 			{
@@ -497,48 +342,25 @@ namespace UnityEngine
 		}
 		public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
 
-		public Vector3 TransformPoint(Vector3 p)
+		Vector3 TransformPoint(Vector3 p)
 		{
 			Vector3 v = m_localRotation * Vector3.Scale(m_localScale, p) + m_localPosition;
 			return ReferenceEquals(m_parent, null) ? v : m_parent.TransformPoint(v);
 		}
-		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
-		public Vector3 InverseTransformPoint(Vector3 p)
+		Vector3 InverseTransformPoint(Vector3 p)
 		{
 			Vector3 v = ReferenceEquals(m_parent, null) ? p : m_parent.InverseTransformPoint(p);
 			v = Quaternion.Inverse(m_localRotation) * (v - m_localPosition);
 			return new Vector3(Div(v.x, m_localScale.x), Div(v.y, m_localScale.y), Div(v.z, m_localScale.z));
 		}
-		public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-		public Vector3 TransformVector(Vector3 v) { return TransformPoint(v) - TransformPoint(Vector3.zero); }
-		public Vector3 InverseTransformVector(Vector3 v) { return InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero); }
 		static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
-
-		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-		public void Translate(Vector3 translation, Space relativeTo)
-		{
-			if (relativeTo == Space.World) position += translation;
-			else position += TransformDirection(translation);
-		}
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-		public void Rotate(Vector3 eulerAngles) { Rotate(eulerAngles, Space.Self); }
-		public void Rotate(Vector3 eulerAngles, Space relativeTo)
-		{
-			Quaternion q = Quaternion.Euler(eulerAngles);
-			if (relativeTo == Space.Self) m_localRotation = m_localRotation * q;
-			else rotation = q * rotation;
-		}
-		public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self); }
-		public void Rotate(Vector3 axis, float angle) { m_localRotation = m_localRotation * Quaternion.AngleAxis(angle, axis); }
 
 		public Transform parent
 		{
 			get { return m_parent; }
 			set { SetParent(value, true); }
 		}
-		public Transform root
+		internal Transform root
 		{
 			get { Transform t = this; while (!ReferenceEquals(t.m_parent, null)) t = t.m_parent; return t; }
 		}
@@ -580,7 +402,6 @@ namespace UnityEngine
 			if (index < 0 || index >= m_children.Count) throw new UnityException("Transform child out of bounds");
 			return m_children[index];
 		}
-		public int GetChildCount() { return m_children.Count; }
 
 		// Finds a child (active or not) by name or by path "a/b".
 		public Transform Find(string name)
@@ -602,33 +423,13 @@ namespace UnityEngine
 		}
 		public Transform FindChild(string name) { return Find(name); }
 
-		public bool IsChildOf(Transform parent)
-		{
-			for (Transform t = this; !ReferenceEquals(t, null); t = t.m_parent)
-				if (ReferenceEquals(t, parent)) return true;
-			return false;
-		}
 		public void DetachChildren()
 		{
 			foreach (Transform c in m_children.ToArray()) c.SetParent(null, true);
 		}
 		public void SetAsFirstSibling() { SetSiblingIndex(0); }
 		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-		public int GetSiblingIndex()
-		{
-			if (ReferenceEquals(m_parent, null))
-			{
-				int i = 0;
-				foreach (GameObject go in PlayerLoopHost.s_gameObjects)
-				{
-					if (ReferenceEquals(go, m_gameObject)) return i;
-					if (ReferenceEquals(go.m_transform.m_parent, null)) i++;
-				}
-				return 0;
-			}
-			return m_parent.m_children.IndexOf(this);
-		}
-		public void SetSiblingIndex(int index)
+		void SetSiblingIndex(int index)
 		{
 			if (ReferenceEquals(m_parent, null)) return;
 			List<Transform> list = m_parent.m_children;
@@ -643,15 +444,9 @@ namespace UnityEngine
 		}
 	}
 
-	public class UnityException : Exception
+	internal class UnityException : Exception
 	{
-		public UnityException() { }
 		public UnityException(string message) : base(message) { }
-	}
-
-	public class MissingReferenceException : Exception
-	{
-		public MissingReferenceException(string message) : base(message) { }
 	}
 
 	// Calls Unity's messages (Awake, Start, Update, ...) by name, public or private, declared on the script's classes.

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine), written for this project: only the members the game calls.
 // The player loop: PlayerLoopHost is what a host (examples/UnityHost, the tests) calls once a frame in place of Unity.
-// Also the yield instructions and coroutines, Invoke, the deferred Destroy, Instantiate's deep copy and level loading.
+// Also the yield instructions and coroutines, the deferred Destroy, Instantiate's deep copy and level loading.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -22,19 +22,6 @@ namespace UnityEngine
 	{
 	}
 
-	public sealed class WaitForFixedUpdate : YieldInstruction
-	{
-	}
-
-	// Yielded like an IEnumerator: keeps the coroutine waiting while keepWaiting is true.
-	public abstract class CustomYieldInstruction : IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-		public object Current { get { return null; } }
-		public bool MoveNext() { return keepWaiting; }
-		public virtual void Reset() { }
-	}
-
 	// Something a coroutine can wait on until it is done (AsyncOperation, WWW).
 	internal interface IEngineAsync
 	{
@@ -48,18 +35,12 @@ namespace UnityEngine
 
 		public bool isDone { get { return m_isDone; } }
 		public float progress { get { return m_progress; } }
-		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; }
 		bool IEngineAsync.IsDone { get { return m_isDone; } }
-
-		public AsyncOperation() { allowSceneActivation = true; }
 	}
 
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour m_owner;
-		internal IEnumerator m_routine;
-		internal string m_methodName;
 		internal List<IEnumerator> m_stack = new List<IEnumerator>();
 		internal object m_wait;
 		internal int m_yieldFrame;
@@ -68,11 +49,9 @@ namespace UnityEngine
 		internal int m_endOfFrame;
 		internal bool m_done;
 
-		internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			m_owner = owner;
-			m_routine = routine;
-			m_methodName = methodName;
 			m_stack.Add(routine);
 		}
 
@@ -134,38 +113,20 @@ namespace UnityEngine
 
 	public static class PlayerLoopHost
 	{
-		class InvokeEntry
-		{
-			public MonoBehaviour m_owner;
-			public string m_method;
-			public float m_time;
-			public float m_repeat;
-			public bool m_cancelled;
-		}
-
-		class PendingDestroy
-		{
-			public Object m_obj;
-			public float m_time;
-		}
-
 		internal static List<GameObject> s_gameObjects = new List<GameObject>();
 		internal static List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
 		static List<Coroutine> s_coroutines = new List<Coroutine>();
-		static List<InvokeEntry> s_invokes = new List<InvokeEntry>();
-		static List<PendingDestroy> s_pendingDestroys = new List<PendingDestroy>();
+		static List<Object> s_pendingDestroys = new List<Object>();
 		internal static bool s_inFrame;
 		internal static bool s_endOfFramePhase;
 
 		// Set by Application.Quit(); the host reads it and then calls Quit().
 		public static bool QuitRequested { get; internal set; }
-		// True once Quit() has run.
-		public static bool HasQuit { get; private set; }
 		// Raised when a level has been loaded (LoadLevel/LoadLevelAsync), after the old scene's objects are gone:
 		// the host puts the new scene's objects in here.
 		public static event Action<string> LevelLoaded;
 
-		// One frame: advances Time, loads a requested level, runs pending Starts, Update, Invokes, coroutines,
+		// One frame: advances Time, loads a requested level, runs pending Starts, Update, coroutines,
 		// LateUpdate, end-of-frame coroutines, then the Destroys due.
 		public static void RunFrame(float deltaTime)
 		{
@@ -177,7 +138,6 @@ namespace UnityEngine
 				PerformPendingLoad();
 				RunStarts();
 				ForEachActive("Update");
-				RunInvokes();
 				RunCoroutines(false);
 				ForEachActive("LateUpdate");
 				s_endOfFramePhase = true;
@@ -205,16 +165,14 @@ namespace UnityEngine
 		{
 			foreach (MonoBehaviour mb in s_behaviours.ToArray())
 				if (Object.IsAlive(mb) && mb.m_awoken && mb.m_gameObject.activeInHierarchy) SendLifecycle(mb, "OnApplicationQuit");
-			HasQuit = true;
 			QuitRequested = true;
 			foreach (GameObject go in s_gameObjects.ToArray())
 				if (Object.IsAlive(go) && ReferenceEquals(go.m_transform.m_parent, null)) DestroyGameObject(go);
 			s_pendingDestroys.Clear();
 		}
 
-		// Sends OnApplicationPause(paused) / OnApplicationFocus(focus) to every live behaviour.
+		// Sends OnApplicationPause(paused) to every live behaviour.
 		public static void SetApplicationPause(bool paused) { Broadcast("OnApplicationPause", paused); }
-		public static void SetApplicationFocus(bool focus) { Broadcast("OnApplicationFocus", focus); }
 
 		// Drops every object and all scene, time and application state (no messages are sent).
 		public static void Reset()
@@ -227,16 +185,13 @@ namespace UnityEngine
 			s_gameObjects.Clear();
 			s_behaviours.Clear();
 			s_coroutines.Clear();
-			s_invokes.Clear();
 			s_pendingDestroys.Clear();
 			s_inFrame = false;
 			s_endOfFramePhase = false;
 			QuitRequested = false;
-			HasQuit = false;
 			LevelLoaded = null;
 			Time.ResetState();
 			Application.ResetState();
-			PlayerPrefs.DeleteAll();
 		}
 
 		static void Broadcast(string message, bool value)
@@ -257,7 +212,7 @@ namespace UnityEngine
 			if (m == null) return;
 			object result = MessageCache.Call(mb, m, null);
 			IEnumerator routine = result as IEnumerator;
-			if (routine != null && message == "Start" && Object.IsAlive(mb)) StartCoroutine(mb, routine, null);
+			if (routine != null && message == "Start" && Object.IsAlive(mb)) StartCoroutine(mb, routine);
 		}
 
 		internal static bool SendUserMessage(MonoBehaviour mb, string methodName, object value)
@@ -266,7 +221,7 @@ namespace UnityEngine
 			if (m == null) return false;
 			object result = MessageCache.Call(mb, m, m.GetParameters().Length == 0 ? null : new object[] { value });
 			IEnumerator routine = result as IEnumerator;
-			if (routine != null && Object.IsAlive(mb)) StartCoroutine(mb, routine, null);
+			if (routine != null && Object.IsAlive(mb)) StartCoroutine(mb, routine);
 			return true;
 		}
 
@@ -343,7 +298,7 @@ namespace UnityEngine
 
 		// ---- coroutines ----
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null) throw new NullReferenceException("routine is null");
 			if (!owner.m_gameObject.activeInHierarchy)
@@ -351,20 +306,10 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			Coroutine co = new Coroutine(owner, routine, methodName);
+			Coroutine co = new Coroutine(owner, routine);
 			s_coroutines.Add(co);
 			co.Step();
 			return co;
-		}
-
-		internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine, Coroutine coroutine, string methodName)
-		{
-			foreach (Coroutine co in s_coroutines)
-			{
-				if (!ReferenceEquals(co.m_owner, owner)) continue;
-				if ((routine != null && co.m_routine == routine) || (coroutine != null && co == coroutine) || (methodName != null && co.m_methodName == methodName))
-					co.m_done = true;
-			}
 		}
 
 		internal static void StopAllCoroutines(MonoBehaviour owner)
@@ -384,75 +329,22 @@ namespace UnityEngine
 			s_coroutines.RemoveAll(delegate (Coroutine c) { return c.m_done; });
 		}
 
-		// ---- Invoke ----
-
-		internal static void AddInvoke(MonoBehaviour owner, string methodName, float time, float repeatRate)
-		{
-			InvokeEntry e = new InvokeEntry();
-			e.m_owner = owner;
-			e.m_method = methodName;
-			e.m_time = Time.time + time;
-			e.m_repeat = repeatRate;
-			s_invokes.Add(e);
-		}
-
-		internal static void CancelInvoke(MonoBehaviour owner, string methodName)
-		{
-			foreach (InvokeEntry e in s_invokes)
-				if (ReferenceEquals(e.m_owner, owner) && (methodName == null || e.m_method == methodName)) e.m_cancelled = true;
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string methodName)
-		{
-			foreach (InvokeEntry e in s_invokes)
-				if (!e.m_cancelled && ReferenceEquals(e.m_owner, owner) && (methodName == null || e.m_method == methodName)) return true;
-			return false;
-		}
-
-		static void RunInvokes()
-		{
-			foreach (InvokeEntry e in s_invokes.ToArray())
-			{
-				if (e.m_cancelled) continue;
-				if (!Object.IsAlive(e.m_owner)) { e.m_cancelled = true; continue; }
-				if (Time.time < e.m_time) continue;
-				if (e.m_repeat >= 0f) e.m_time += e.m_repeat;
-				else e.m_cancelled = true;
-				MethodInfo m = MessageCache.FindMethod(e.m_owner.GetType(), e.m_method, null);
-				if (m == null || m.GetParameters().Length != 0)
-				{
-					Debug.LogError("Trying to Invoke method: " + e.m_owner.GetType().Name + "." + e.m_method + " couldn't be called.");
-					continue;
-				}
-				MessageCache.Call(e.m_owner, m, null);
-			}
-			s_invokes.RemoveAll(delegate (InvokeEntry e) { return e.m_cancelled; });
-		}
-
 		// ---- Destroy ----
 
-		internal static void ScheduleDestroy(Object obj, float t)
+		internal static void ScheduleDestroy(Object obj)
 		{
 			if (!Object.IsAlive(obj)) return;
-			PendingDestroy p = new PendingDestroy();
-			p.m_obj = obj;
-			p.m_time = Time.time + Math.Max(0f, t);
-			s_pendingDestroys.Add(p);
+			s_pendingDestroys.Add(obj);
 		}
 
 		static void ProcessDestroys()
 		{
-			bool any = true;
-			while (any)
+			// (a Destroy called from OnDestroy is done in the next round)
+			while (s_pendingDestroys.Count > 0)
 			{
-				any = false;
-				foreach (PendingDestroy p in s_pendingDestroys.ToArray())
-				{
-					if (p.m_time > Time.time) continue;
-					s_pendingDestroys.Remove(p);
-					DestroyNow(p.m_obj);
-					any = true;
-				}
+				Object[] due = s_pendingDestroys.ToArray();
+				s_pendingDestroys.Clear();
+				foreach (Object obj in due) DestroyNow(obj);
 			}
 		}
 
@@ -521,7 +413,6 @@ namespace UnityEngine
 		static void Forget(MonoBehaviour mb)
 		{
 			StopAllCoroutines(mb);
-			CancelInvoke(mb, null);
 			s_behaviours.Remove(mb);
 		}
 
@@ -532,11 +423,6 @@ namespace UnityEngine
 			string level = Application.s_pendingLevel;
 			if (level == null) return;
 			AsyncOperation op = Application.s_pendingOperation;
-			if (op != null && !op.allowSceneActivation)
-			{
-				op.m_progress = 0.9f;
-				return;
-			}
 			Application.s_pendingLevel = null;
 			Application.s_pendingOperation = null;
 			foreach (GameObject go in s_gameObjects.ToArray())
@@ -557,7 +443,7 @@ namespace UnityEngine
 	{
 		static readonly MethodInfo s_memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
 
-		internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays, bool setPose, Vector3 position, Quaternion rotation)
+		internal static Object Instantiate(Object original)
 		{
 			if (!Object.IsAlive(original)) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject srcGo = original as GameObject;
@@ -576,25 +462,6 @@ namespace UnityEngine
 			root.m_name = srcGo.m_name + "(Clone)";
 			foreach (Component c in clones) RemapFields(c, map);
 
-			Transform rt = root.m_transform;
-			if (Object.IsAlive(parent))
-			{
-				rt.m_parent = parent;
-				parent.m_children.Add(rt);
-				if (worldPositionStays)
-				{
-					Transform st = srcGo.m_transform;
-					rt.position = st.position;
-					rt.rotation = st.rotation;
-					Vector3 ls = st.lossyScale, ps = parent.lossyScale;
-					rt.localScale = new Vector3(ps.x == 0f ? 0f : ls.x / ps.x, ps.y == 0f ? 0f : ls.y / ps.y, ps.z == 0f ? 0f : ls.z / ps.z);
-				}
-			}
-			if (setPose)
-			{
-				rt.position = position;
-				rt.rotation = rotation;
-			}
 			if (root.activeInHierarchy) PlayerLoopHost.ActivationChanged(root, true);
 			return ReferenceEquals(srcComp, null) ? (Object)root : (Object)map[srcComp];
 		}
@@ -603,8 +470,6 @@ namespace UnityEngine
 		{
 			GameObject go = new GameObject(src.m_name);
 			go.m_activeSelf = src.m_activeSelf;
-			go.tag = src.tag;
-			go.layer = src.layer;
 			Transform t = go.m_transform, st = src.m_transform;
 			t.localPosition = st.localPosition;
 			t.localRotation = st.localRotation;

@@ -139,7 +139,6 @@ public enum InviteType
 // 綁定帳號種類 (數值是 DataPool 綁定鍵的一部分, 不可變動)
 public enum BindingType
 {
-   None = 0,
    Facebook = 1,
    Twitter = 2,
    Google = 3,

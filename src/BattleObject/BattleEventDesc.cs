@@ -16,18 +16,16 @@ public class BattleEvent
 }
 
 /// <summary>
-/// An object that changed the course of an event, and how (for the effects shown by the UI).
+/// An object that changed the course of an event (for the effects shown by the UI).
 /// </summary>
 public class AffecterDesc
 {
     public AffecterDesc(BattleObject affecter, Response response)
     {
         m_affecter = affecter;
-        m_response = response;
     }
 
     public BattleObject m_affecter;
-    public Response m_response;
 }
 
 /// <summary>
@@ -62,13 +60,11 @@ public abstract class BattleEventDesc_NumericChange : BattleEventDesc
     protected BattleEventDesc_NumericChange(BattleObject modder, float orig, float amount, NumericType type)
     {
         m_modder = modder;
-        m_orig = orig;
         m_currAmount = amount;
         m_type = type;
     }
 
     public BattleObject m_modder { get; private set; }
-    public float m_orig { get; private set; }
     public float m_currAmount;
     public NumericType m_type { get; private set; }
 }
@@ -93,14 +89,10 @@ public class BattleEventDesc_ModLife : BattleEventDesc
     public BattleEventDesc_ModLife(List<BattleObject> targets, float amount, NumericType type)
     {
         m_targets = targets;
-        m_amount = amount;
-        m_type = type;
         m_currAmount = new List<float>();
     }
 
     public List<BattleObject> m_targets { get; private set; }
-    public float m_amount { get; private set; }
-    public NumericType m_type { get; private set; }
     // The amount each target really took, in the order of m_targets
     public List<float> m_currAmount;
 }
@@ -109,12 +101,8 @@ public class BattleEventDesc_BeginGainAction : BattleEventDesc
 {
     public BattleEventDesc_BeginGainAction(Caster caster, float amount)
     {
-        m_caster = caster;
-        m_origAmount = amount;
         m_currAmount = amount;
     }
 
-    public Caster m_caster { get; private set; }
-    public float m_origAmount { get; private set; }
     public float m_currAmount;
 }

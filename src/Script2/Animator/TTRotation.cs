@@ -15,7 +15,7 @@ public class TTRotation : TTBase
 		transform.localRotation = Quaternion.Slerp(m_from, m_target, rate);
 	}
 
-	public static void Begin(GameObject go, Quaternion target, float time, GameObjectDelegate onFinish = null, bool immediate = false)
+	public static void Begin(GameObject go, Quaternion target, float time, GameObjectDelegate onFinish, bool immediate)
 	{
 		Begin<TTRotation>(go, time, onFinish, immediate, delegate(TTRotation s) { s.m_from = target; s.m_target = target; });
 	}

@@ -191,7 +191,6 @@ public enum CardType
 [Flags]
 public enum CardTypeMask
 {
-    CTM_None = 0,
 }
 
 // 稀有度 (stored in data)

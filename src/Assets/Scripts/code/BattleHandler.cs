@@ -465,7 +465,7 @@ public class BattleHandler
         AddEntry(m_silentEvents, type, new EventEntry { m_owner = owner, m_silentHandler = handler, m_target = target, m_data = data }, false);
     }
 
-    public void UnregisterSilentEvent(BattleEventType type, object owner, BattleObject target = null)
+    public void UnregisterSilentEvent(BattleEventType type, object owner, BattleObject target)
     {
         RemoveEntries(m_silentEvents, type, owner, target);
     }

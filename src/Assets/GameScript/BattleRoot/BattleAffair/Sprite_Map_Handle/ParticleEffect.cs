@@ -76,10 +76,8 @@ public class ParticleEffect : MonoBehaviour
     public string m_soundSource = string.Empty;
     public float m_lifeTime = 2.0f;             // 單次播放的長度
 
-    private Transform m_source;
     private Transform m_target;
     private Vector3 m_from;
-    private float m_speed;
     private float m_moveTime;
     private bool m_follow;
     private bool m_moving;
@@ -117,7 +115,6 @@ public class ParticleEffect : MonoBehaviour
     public void SetMoving(Transform source, Transform target, float speed, FreezeOutDelegate onFreezeOut)
     {
         BeginMoving(source, target);
-        m_speed = speed;
         float distance = Vector3.Distance(m_from, TargetPosition());
         m_moveTime = speed > 0f ? distance / speed : 0f;
         // 飛到目標時才放開戰鬥流程
@@ -133,7 +130,6 @@ public class ParticleEffect : MonoBehaviour
 
     private void BeginMoving(Transform source, Transform target)
     {
-        m_source = source;
         m_target = target;
         PlaceAt(source);
         m_from = transform.position;

@@ -228,6 +228,7 @@ public class ServerTests : IClassFixture<GameServerFixture>
         Assert.True(m_server.CommitEquippedJewelry(player.PlayerGuid, equipped));
         equipped.AddJewelry(PassiveSlot.PS_Ring, ringKey);
         Assert.False(m_server.CommitEquippedJewelry(player.PlayerGuid, equipped));
+        Assert.True(m_server.CommitEquippedJewelry(player.PlayerGuid, new JewelryListData()));   // 卸下: 合成的結果 (隨機) 不影響後面的刪除
 
         int combined = m_server.CombineJewelry(player.PlayerGuid, ringKey, 0, new List<int> { feedKey });
         Assert.NotEqual(-1, combined);

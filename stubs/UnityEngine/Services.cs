@@ -192,7 +192,8 @@ namespace UnityEngine
 			}
 		}
 		public static string deviceModel { get { return "PC (" + Environment.MachineName + ")"; } }
-		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
+		// Unity's form for Application.platform (Android): "Android OS <version> ...", the version being the host's
+		public static string operatingSystem { get { return "Android OS " + Environment.OSVersion.Version; } }
 	}
 
 	// No keyboard, mouse or touch screen: nothing is ever pressed.

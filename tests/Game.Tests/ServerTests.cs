@@ -102,6 +102,24 @@ public class ServerTests : IClassFixture<GameServerFixture>
     }
 
     static int DrawableCard { get { return DB_Card.GetCardList().First(pf => pf.m_probability > 0).m_id; } }
+
+    // 畫面經 ServerFactory 取得 MainGameRoot 建立的伺服器
+    static void OnScreenServer(Action screen)
+    {
+        UnityEngine.PlayerLoopHost.Reset();
+        ServerFactory.CloseServer();
+        ServerFactory.CreateServer(ServerWorkingType.EntityServer).Initialize(false);
+        try { screen(); }
+        finally { ServerFactory.CloseServer(); UnityEngine.PlayerLoopHost.Reset(); }
+    }
+
+    // 伺服器上的玩家存著這台裝置: 畫面照 split 拆開 SystemInfo 的字串 (作業系統取第三個字)
+    void AssertDeviceOf(PlayerData player)
+    {
+        PlayerData saved = Reload(player);
+        Assert.Equal(UnityEngine.SystemInfo.operatingSystem.Split(' ')[2], saved.PlatformInfo.m_OSVersion);
+        Assert.Equal(UnityEngine.SystemInfo.deviceUniqueIdentifier, saved.PlayerUid);
+    }
     #endregion
 
     [Fact]
@@ -126,6 +144,38 @@ public class ServerTests : IClassFixture<GameServerFixture>
         // 不存在的邀請碼：不建立玩家
         Assert.Null(m_server.RequestNewPlayerData(FirstCharacter, "新人", ref invite, MyHash.HashIntToString(int.MaxValue)));
         Assert.Equal(InviteType.Fail, invite);
+
+        // 建立角色的畫面 (Sprite_CreateCharacter): 取名、不填邀請碼; 建立 (或取回這台裝置的) 玩家, 存下裝置資訊與 IDPair 檔後進 Main
+        OnScreenServer(() =>
+        {
+            MainGameRoot.s_ab_Character = UnityEngine.AssetBundle.LoadFromMemory(new byte[0]);
+            UnityEngine.Transform screen = new UnityEngine.GameObject("CreateCharacter").transform;
+            foreach (string button in new[] { "Bind/FB", "Bind/Twitter", "Bind/Guest", "Register/InputCode/Confirm", "Register/InputCode/Cancel", "Character/ArrowL", "Character/ArrowR", "Name/Confirm" })
+                ScreenTests.Node(screen, button, typeof(UIEventListener));
+            ScreenTests.Node(screen, "Register/InputCode/Confirm/Sprite", typeof(UISprite));
+            ScreenTests.Node(screen, "Register/InputCode/Cancel/Sprite", typeof(UISprite));
+            ScreenTests.Node(screen, "Name", typeof(UIInput));
+            ScreenTests.Node(screen, "Character/CharPanel/Shifter/CharImage", typeof(UISprite), typeof(CharacterAtlasSelector));
+            foreach (string label in new[] { "Name/Text", "Intro/Desc", "Intro/Name", "Intro/Race" })
+                ScreenTests.Node(screen, label, typeof(UILabel));
+            ScreenTests.Node(screen, "Intro/Element", typeof(UISprite));
+            foreach (string stars in new[] { "Difficulty", "Attack", "Defense", "Speed" })
+                for (int i = 0; i < 5; ++i)
+                    ScreenTests.Node(screen, "Intro/" + stars + "/" + i, typeof(UISprite));
+            screen.gameObject.AddComponent<Sprite_CreateCharacter>();
+            UnityEngine.PlayerLoopHost.RunFrame(0.05f);
+
+            screen.Find("Name/Text").GetComponent<UILabel>().text = "建角";
+            ScreenTests.Click(screen, "Name/Confirm");
+            ScreenTests.Click(screen, "Register/InputCode/Cancel");
+
+            IDPair pair = MainGameRoot.GetPlayerDataPath().LoadJsonData<IDPair>();
+            Assert.Equal(MainGameRoot.s_playerData.PlayerID, pair.m_playerID);
+            Assert.Equal(MainGameRoot.s_playerData.PlayerGuid, pair.m_guid);
+            Assert.Equal("Main", MainGameRoot.s_nextScene);
+            AssertDeviceOf(MainGameRoot.s_playerData);
+            Assert.Equal(pair.m_playerID, m_server.RequestUniquePlayerData(UnityEngine.SystemInfo.deviceUniqueIdentifier).PlayerID);
+        });
     }
 
     [Fact]
@@ -134,8 +184,14 @@ public class ServerTests : IClassFixture<GameServerFixture>
         PlayerData player = NewPlayer("登入");
         Assert.Equal(player.PlayerID, m_server.RequestOldPlayerData(player.PlayerGuid, true).PlayerID);
 
-        Assert.True(m_server.UpdatePlatformInfo(player.PlayerGuid, player.PlatformInfo));
-        Assert.Equal(player.PlayerID, m_server.RequestUniquePlayerData(UnityEngine.SystemInfo.deviceUniqueIdentifier).PlayerID);
+        // 開遊戲時 Sprite_Init 讀回存下的 IDPair, 取回玩家並更新裝置資訊 (FinishPlayerData)
+        OnScreenServer(() =>
+        {
+            IOExtensions.SaveJsonData(MainGameRoot.GetPlayerDataPath(), new IDPair() { m_version = MainGameRoot.s_version, m_playerID = player.PlayerID, m_guid = player.PlayerGuid });
+            JobTests.Call(new UnityEngine.GameObject("Init").AddComponent<Sprite_Init>(), "InitializePlayerData");
+            Assert.Equal(player.PlayerID, MainGameRoot.s_playerData.PlayerID);
+            AssertDeviceOf(player);
+        });
 
         string account = "fb-" + player.PlayerID;
         Assert.Equal(ReturnBindingResult.BindingResult.Succeed, m_server.RequestBindingAccount(player.PlayerGuid, BindingType.BT_Facebook, account));

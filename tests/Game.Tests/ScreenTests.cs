@@ -60,7 +60,7 @@ public class ScreenTests
     }
     #endregion
 
-    // 卡片圖鑑的篩選 (job 17): 點篩選列的按鈕, 卡片清單只留下符合元素/類型/費用的卡
+    // 卡片圖鑑的篩選與排序 (job 17): 點篩選列的按鈕, 卡片清單只留下符合元素/類型/費用的卡; 依稀有度排序: 常規、奇蹟、傳說
     [Fact]
     public void CardFilterClicksHideCardsOutsideTheMasks()
     {
@@ -78,7 +78,7 @@ public class ScreenTests
 
         Transform grid = main.Find("List/ScrollView/Grid");
         Sprite_StaticCard fireCreature = MakeCard(grid, new PropertyField { m_id = 1, m_name = "A", m_element = CardElement.CE_Fire, m_type = CardType.CT_Creature, m_cost = 150, m_rarity = CardRarity.CR_Common, m_castable = true, m_attackable = true });
-        Sprite_StaticCard waterSorcery = MakeCard(grid, new PropertyField { m_id = 2, m_name = "B", m_element = CardElement.CE_Water, m_type = CardType.CT_Sorcery, m_cost = 350, m_rarity = CardRarity.CR_Rare, m_castable = true });
+        Sprite_StaticCard waterSorcery = MakeCard(grid, new PropertyField { m_id = 2, m_name = "B", m_element = CardElement.CE_Water, m_type = CardType.CT_Sorcery, m_cost = 350, m_rarity = CardRarity.CR_Miracle, m_castable = true });
         Sprite_StaticCard fireTrap = MakeCard(grid, new PropertyField { m_id = 3, m_name = "C", m_element = CardElement.CE_Fire, m_type = CardType.CT_Trap, m_cost = 450, m_rarity = CardRarity.CR_Legendary, m_cyclable = true });
         viewer.m_cardList.AddRange(new[] { fireCreature, waterSorcery, fireTrap });
 
@@ -115,6 +115,19 @@ public class ScreenTests
         Click(filter, "Filter/Element/Fire");
         Assert.True(shown(fireCreature));
         Assert.False(shown(waterSorcery));
+
+        // 排序列的「稀有度 小->大」(Sprite_Sorter.OnToggleRarityL)
+        Transform sorterRoot = new GameObject("Sorter").transform;
+        foreach (string label in new[] { "Label", "S2B", "B2S", "Newest/Label", "S2B/Element/Label", "S2B/Type/Label", "S2B/Cost/Label", "S2B/Rarity/Label",
+                                         "B2S/Element/Label", "B2S/Type/Label", "B2S/Cost/Label", "B2S/Rarity/Label" })
+            Node(sorterRoot, label, typeof(UILabel));
+        Sprite_Sorter sorter = sorterRoot.gameObject.AddComponent<Sprite_Sorter>();
+        sorter.m_sortTarget = new List<UIGrid> { grid.GetComponent<UIGrid>() };
+        UIToggle rarity = Node(sorterRoot, "S2B/Rarity", typeof(UIToggle)).GetComponent<UIToggle>();
+        rarity.value = true;
+        sorter.OnToggleRarityL(rarity);
+        Assert.True(fireCreature.transform.localPosition.x < waterSorcery.transform.localPosition.x);
+        Assert.True(waterSorcery.transform.localPosition.x < fireTrap.transform.localPosition.x);
     }
 
     static PlayerData NewPlayer()

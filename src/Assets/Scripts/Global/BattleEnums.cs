@@ -198,8 +198,8 @@ public enum CardRarity
 {
     CR_Common = 0,
     CR_Rare = 1,
-    CR_Legendary = 2,
-    CR_Miracle = 3,
+    CR_Miracle = 2,
+    CR_Legendary = 3,
 }
 
 // 施法者欄位 (stored in data; the team bit is 0x10, as ProgressManager and DataExaminer hard-code it)

@@ -69,25 +69,29 @@ namespace UnityEngine
 	{
 	}
 
-	// Silent: Play/Stop/Pause only change its state.
+	// Silent: Play/PlayOneShot/Stop/Pause only change its state (a one-shot plays until Stop); UnPause resumes only
+	// a paused source.
 	public sealed class AudioSource : Behaviour
 	{
 		bool m_playing;
+		bool m_paused;
+		AudioClip m_oneShot;
 
 		public AudioClip clip { get; set; }
 		public float volume { get; set; }
 		public bool loop { get; set; }
-		public bool isPlaying { get { return m_playing && clip != null; } }
+		public bool isPlaying { get { return m_playing && (clip != null || m_oneShot != null); } }
 
-		public void Play() { m_playing = true; }
-		public void PlayOneShot(AudioClip clip) { }
-		public void Stop() { m_playing = false; }
-		public void Pause() { m_playing = false; }
-		public void UnPause() { m_playing = true; }
+		public void Play() { m_playing = true; m_paused = false; }
+		public void PlayOneShot(AudioClip clip) { m_oneShot = clip; m_playing = true; }
+		public void Stop() { m_playing = m_paused = false; m_oneShot = null; }
+		public void Pause() { m_paused = m_paused || m_playing; m_playing = false; }
+		public void UnPause() { m_playing = m_paused; m_paused = false; }
 	}
 
 	// An AssetBundle read from a local file. Bundles are built by Unity's editor, which this project doesn't have;
-	// a bundle file here is a blank placeholder: it names no assets, so LoadAsset gives null.
+	// a bundle file here is a blank placeholder: it names no assets, so LoadAsset gives null, but a sound asked
+	// by name loads as a blank, silent AudioClip of that name.
 	public sealed class AssetBundle : Object
 	{
 		public static AssetBundle LoadFromMemory(byte[] binary)
@@ -95,7 +99,7 @@ namespace UnityEngine
 			if (binary == null) return null;
 			return new AssetBundle();
 		}
-		public T LoadAsset<T>(string name) where T : Object { return null; }
+		public T LoadAsset<T>(string name) where T : Object { return typeof(T) == typeof(AudioClip) ? new AudioClip { name = name } as T : null; }
 		public void Unload(bool unloadAllLoadedObjects) { m_destroyed = true; }
 	}
 

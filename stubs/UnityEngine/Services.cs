@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine), written for this project: only the members the game calls.
 // Engine services: Time (on the host's frame clock), Debug (to the console), Application, Screen, SystemInfo,
-// Input (no key pressed), Resources (TextAssets from Resources/ beside the build).
+// Input (no key pressed), Resources (TextAssets from Resources/ beside the build, blank AudioClips).
 using System;
 using System.IO;
 using System.Security.Cryptography;
@@ -207,7 +207,8 @@ namespace UnityEngine
 	}
 
 	// Resources.Load reads the game's files shipped beside the build output under Resources/ (Unity's path, without
-	// extension). Text files load as TextAsset; prefabs, art and sound are not in the repo and load as null.
+	// extension). Text files load as TextAsset; prefabs and art are not in the repo and load as null; sound is not in
+	// the repo either and loads as a blank, silent AudioClip named by the path's last part.
 	public static class Resources
 	{
 		static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
@@ -244,6 +245,7 @@ namespace UnityEngine
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 		public static Object Load(string path, Type systemTypeInstance)
 		{
+			if (systemTypeInstance == typeof(AudioClip)) return new AudioClip { name = Path.GetFileName(path) };
 			if (!systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) return null;
 			string file = FindFile(path);
 			if (file == null) return null;

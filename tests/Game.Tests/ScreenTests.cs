@@ -12,7 +12,7 @@ public class ScreenTests
         MainGameRoot.ApplyPlayerSettings();
         MainGameRoot.s_playerSettings.Sound = true;
         MainGameRoot.s_playerSettings.Music = true;
-        // 資源包是空白的替身: 圖與音效讀出來是 null
+        // 資源包是空白的替身: 圖讀出來是 null, 音效是同名的空白無聲 AudioClip
         MainGameRoot.s_ab_Cards = AssetBundle.LoadFromMemory(new byte[0]);
         MainGameRoot.s_ab_Sound = AssetBundle.LoadFromMemory(new byte[0]);
     }
@@ -274,6 +274,35 @@ public class ScreenTests
         SoundPlayer.StopContinuousByHandle(handle);
         PlayerLoopHost.RunFrame(0.02f);
         Assert.Null(SoundManager.s_this.GetComponent<SoundSource>());
+    }
+
+    // 音樂與音效 (job 49): 依場景的 MusicDefinition 選曲淡入; 音樂設定關掉時停下且不再播放; 音效由 SoundManager 的播放器播出
+    [Fact]
+    public void MusicFadesInTheSceneTrackAndSoundsPlay()
+    {
+        MusicManager.s_this = null;
+        SoundManager.s_this = null;
+        GameObject music = new GameObject("MusicManager");
+        music.AddComponent<AudioSource>();
+        music.AddComponent<AudioSource>();
+        MusicManager manager = music.AddComponent<MusicManager>();
+        new GameObject("SoundManager").AddComponent<SoundManager>();
+        MusicDefinition definition = new GameObject("MusicDefinition").AddComponent<MusicDefinition>();
+        definition.m_availableMusic = new List<string> { "Title", "CombatVictory01" };
+
+        manager.PlayByIndex(0);
+        for (int i = 0; i < 30; i++) PlayerLoopHost.RunFrame(0.2f);
+        Assert.True(manager.m_currSrc.isPlaying);
+        Assert.Equal("Title", manager.m_currSrc.clip.name);
+        Assert.Equal(MusicManager.s_volume, manager.m_currSrc.volume);
+        Assert.False(manager.m_prevSrc.isPlaying);
+
+        MainGameRoot.s_playerSettings.Music = false;
+        manager.PlayByIndex(1);
+        for (int i = 0; i < 30; i++) PlayerLoopHost.RunFrame(0.2f);
+        Assert.False(manager.m_currSrc.isPlaying || manager.m_prevSrc.isPlaying);
+
+        Assert.True(SoundPlayer.PlayFromResources("FX/Logo").isPlaying);
     }
 
     // 文字在地化 (job 50): 標籤依編號取 StringTable, 否則依名稱取 ConstString, 都沒有就顯示名稱本身

@@ -17,6 +17,8 @@ namespace GameServerStandIn
         readonly DataSwitch m_switch = new DataSwitch();
         readonly Dictionary<Guid, uint> m_rivals = new Dictionary<Guid, uint>();   // 每位玩家最近取得的對手
         readonly Dictionary<string, string> m_tables = new Dictionary<string, string>();
+        int m_dataVersion;
+        int m_picVersion;
         DataPool m_pool;
 
         public GameService(string tableDirectory, string dataPath)
@@ -40,6 +42,8 @@ namespace GameServerStandIn
             m_tables["PassiveData"] = DB_Passive.InitializeDB(TablePath(dir, "PassiveData"));
             m_tables["ActivityData"] = ReadTable(dir, "ActivityData");
             m_tables["TipsData"] = ReadTable(dir, "TipsData");
+            m_dataVersion = int.Parse(ReadTable(dir, "DataVersion"));
+            m_picVersion = int.Parse(ReadTable(dir, "PicVersion"));
         }
 
         static string TablePath(string dir, string name)
@@ -467,26 +471,30 @@ namespace GameServerStandIn
         {
             ReturnCheckVersion reply = new ReturnCheckVersion()
             {
-                dataVersion = request.dataVersion,
-                picVersion = request.picVersion,
+                dataVersion = m_dataVersion,
+                picVersion = m_picVersion,
                 gameVersion = request.gameVersion,
                 language = request.language,
                 dests = request.dests,
                 versionAllow = new VersionAllow(Settings.VERSION, Settings.VERSION, Settings.VERSION, (PlatformInfo.Platform)request.commonInt),
                 features = (int)Settings.ServerFeatures.RedeemCode,
                 newBundleVersion = new Dictionary<string, int>(),
-                dbBagData = m_tables["BagData"],
-                dbCardList = m_tables["CardList"],
-                dbCharacterData = m_tables["CharacterData"],
-                dbCurveData = m_tables["CurveData"],
-                dbGoodsList = m_tables["GoodsList"],
-                dbJewelryData = m_tables["JewelryData"],
-                dbLevelData = m_tables["LevelData"],
-                dbPassiveData = m_tables["PassiveData"],
-                dbActivityData = m_tables["ActivityData"],
-                dbTipsData = m_tables["TipsData"],
                 commonBool = true,
             };
+            // the tables go out only to a client whose data version is not the stand-in's own
+            if (request.dataVersion != m_dataVersion)
+            {
+                reply.dbBagData = m_tables["BagData"];
+                reply.dbCardList = m_tables["CardList"];
+                reply.dbCharacterData = m_tables["CharacterData"];
+                reply.dbCurveData = m_tables["CurveData"];
+                reply.dbGoodsList = m_tables["GoodsList"];
+                reply.dbJewelryData = m_tables["JewelryData"];
+                reply.dbLevelData = m_tables["LevelData"];
+                reply.dbPassiveData = m_tables["PassiveData"];
+                reply.dbActivityData = m_tables["ActivityData"];
+                reply.dbTipsData = m_tables["TipsData"];
+            }
             foreach (BundleType bundle in Enum.GetValues(typeof(BundleType)))
                 reply.newBundleVersion[bundle.ToString()] = 1;
             return reply;
@@ -635,7 +643,7 @@ namespace GameServerStandIn
             List<CharacterPackData> result = new List<CharacterPackData>();
             foreach (PlayerData other in m_pool.m_playerDatabaseByID.Values)
             {
-                if (other == pd)
+                if (!pd.FriendList.Contains(other.PlayerID))   // 交易所只列出好友販售的卡片 (Sprite_TradingRoom.OnRule)
                     continue;
                 other.SocialData.Refresh();
                 if (other.SocialData.m_sellingInfo != null && other.SocialData.m_sellingInfo.m_sellingCard > 0)

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 
 // 遊戲資料表 (Resources/Data): 版本檢查載入所有表格, 卡牌與能力的類別, 每個關卡都能開戰
+[Collection("LOM_SERVER")]
 public class DataTableTests
 {
     public const int INTRO_STAGE = 1473981682;
@@ -11,7 +12,7 @@ public class DataTableTests
 
     static readonly string[] s_tables = { "BagData", "CardList", "CharacterData", "GoodsList", "JewelryData", "LevelData", "PassiveData", "ActivityData", "TipsData" };
 
-    // What the game server answers to RequestVersionComparison (the client's versions, the shipped tables)
+    // What a game server with this data version answers to RequestVersionComparison (the shipped tables)
     static ReturnCheckVersion ServerReply(int dataVersion)
     {
         var reply = new ReturnCheckVersion()
@@ -69,15 +70,30 @@ public class DataTableTests
     {
         string updatePath = MainGameRoot.GetHotUpdateDirectoryPath();
         IOExtensions.DeleteDirectory(updatePath, true);
+        GameServerFixture gameServer = new GameServerFixture();
         try
         {
-            // Sprite_Init.InitializeDatabase: the client's versions, the server has the same data version
+            // Sprite_Init.InitializeDatabase: the client's versions, the game server (stand-in) has the same data version and sends no tables
+            BasicServer server = gameServer.Connect();
             DB_VersionManager.CheckDataVersion();
             Assert.Equal(1, DB_VersionManager.s_currentDataVersion);
             Assert.Equal(1, DB_VersionManager.s_currentPicVersion);
-            Assert.Equal(DB_VersionManager.VersionCondition.Succeed, DB_VersionManager.InitializeDB(ServerReply(DB_VersionManager.s_currentDataVersion)));
+            ReturnCheckVersion reply = server.RequestVersionComparison(DB_VersionManager.s_currentDataVersion, DB_VersionManager.s_currentPicVersion);
+            Assert.Empty(reply.dbCardList);
+            Assert.Equal(DB_VersionManager.VersionCondition.Succeed, DB_VersionManager.InitializeDB(reply));
+            Assert.False(DB_VersionManager.s_hasUpdateVersion);
             AssertAllTablesLoaded();
             Assert.Equal(1, DB_VersionManager.GetBundleVersion(BundleType.Atlas));
+
+            // a client whose data version is older: the game server's tables are saved (encrypted) under Update/ and loaded from there
+            DB_VersionManager.UninitializeDB();
+            DB_VersionManager.SetDefaultVersion(0);
+            Assert.Equal(DB_VersionManager.VersionCondition.Succeed, DB_VersionManager.InitializeDB(server.RequestVersionComparison(DB_VersionManager.s_currentDataVersion, DB_VersionManager.s_currentPicVersion)));
+            Assert.Equal(1, DB_VersionManager.s_currentDataVersion);
+            Assert.True(DB_VersionManager.s_hasUpdateVersion);
+            AssertAllTablesLoaded();
+            foreach (string name in s_tables)
+                Assert.Equal(Table(name), DataPackage.DeCryptData(File.ReadAllText(Path.Combine(updatePath, name + ".txt"))));
 
             // a newer data version: the pushed tables are saved (encrypted) and loaded from there, also at the next start
             DB_VersionManager.UninitializeDB();
@@ -97,6 +113,7 @@ public class DataTableTests
         }
         finally
         {
+            gameServer.Dispose();
             IOExtensions.DeleteDirectory(updatePath, true);
             DB_VersionManager.CheckDataVersion();
         }

@@ -400,6 +400,9 @@ public class ServerTests : IClassFixture<GameServerFixture>
         m_server.GiveMoney(buyer.PlayerGuid, 1000000);
 
         Assert.True(m_server.SetSellingCard(seller.PlayerGuid, selling));
+        Assert.DoesNotContain(m_server.RequestSellerList(buyer.PlayerGuid), p => p.m_playerID == seller.PlayerID);   // 交易所只列出好友的卡片
+        m_server.AddFriendRequest(buyer.PlayerGuid, seller.PlayerID);
+        m_server.AcceptFriendRequest(seller.PlayerGuid, buyer.PlayerID);
         CharacterPackData listed = m_server.RequestSellerList(buyer.PlayerGuid).Single(p => p.m_playerID == seller.PlayerID);
         Assert.Equal(selling, listed.m_parameter);
 

@@ -292,8 +292,10 @@ public class JobTests : IDisposable
             loading.AddComponent<Sprite_Loading>().m_background = ScreenTests.Node(loading.transform, "Background", typeof(UISprite)).GetComponent<UISprite>();
             loading.SetActive(true);
         };
+        GameServerFixture gameServer = new GameServerFixture();
         try
         {
+            BasicServer server = gameServer.Connect();   // MainGameRoot 的伺服器也連到這個替身 (LOM_SERVER)
             UnityHost.Begin();
             UnityHost.RunFrames(5, 0.05f);
             PlayerSettings settings = MainGameRoot.s_playerSettings;
@@ -308,10 +310,27 @@ public class JobTests : IDisposable
             Assert.NotNull(ServerFactory.GetServer());
             Assert.NotSame(settings, MainGameRoot.s_playerSettings);
             Assert.Equal(settings.m_autoPlay, MainGameRoot.s_playerSettings.m_autoPlay);
+
+            // 重開後登入的玩家在飾品畫面戴上戒指 (OnJewelryClicked), 關掉畫面 (OnDisable) 時提交到伺服器
+            InviteType invite = InviteType.None;
+            Guid guid = server.RequestNewPlayerData(DB_Character.CharacterMap.Keys.Min(), "重開", ref invite).PlayerGuid;
+            JewelryField ring = DB_Jewelry.JewelryMap.Values.First(f => f.m_equipSlot == PassiveSlot.PS_Ring);
+            server.GiveJewelry(guid, ring.m_id, 1);
+            MainGameRoot.SetPlayerData(ServerFactory.GetServer().RequestOldPlayerData(guid));
+            GameObject screen = new GameObject("Jewelry");
+            screen.SetActive(false);
+            Sprite_JewelryOpt jewelry = screen.AddComponent<Sprite_JewelryOpt>();
+            JewelryListData edited = MainGameRoot.s_playerData.CurrentCharacter.EquippedJewelry.Clone();
+            Assert.True(MainGameRoot.s_playerData.CurrentCharacter.EquipJewelry(edited, ring.m_equipSlot, ring.m_id, 1));
+            typeof(Sprite_JewelryOpt).GetField("m_newEquippedJewelry", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(jewelry, edited);
+            typeof(Sprite_JewelryOpt).GetField("m_equipEdited", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(jewelry, true);
+            Call(jewelry, "OnDisable");
+            Assert.Contains(JewelryData.GetKeyFromIDLevel(ring.m_id, 1), server.RequestOldPlayerData(guid).CurrentCharacter.EquippedJewelry.ToDoubleList().SelectMany(l => l));
             UnityHost.End();
         }
         finally
         {
+            gameServer.Dispose();
             // MainGameRoot 的靜態狀態屬於一個行程: 還原成新行程的樣子, 之後的啟動 (StartTests) 才會重新初始化
             typeof(MainGameRoot).GetField("s_initialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
             ServerFactory.CloseServer();

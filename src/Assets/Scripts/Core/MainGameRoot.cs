@@ -517,6 +517,7 @@ public class MainGameRoot : MonoBehaviour
         {
             s_this.OnApplicationQuit();
             s_initialized = false;
+            s_quiting = false;
         }
 
         LoadScene("Init");

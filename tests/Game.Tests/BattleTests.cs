@@ -26,7 +26,7 @@ public class BattleTests
     }
 
     // A stage registered the way GameMacro.GetTestGameData_* does it
-    static GameData MakeGameData(BattleType type, List<CasterSlotType> slots, int seed, float life = 1500f, List<int> targetsMap = null)
+    internal static GameData MakeGameData(BattleType type, List<CasterSlotType> slots, int seed, float life = 1500f, List<int> targetsMap = null)
     {
         LoadData();
         var stage = new StageData();
@@ -48,7 +48,7 @@ public class BattleTests
 
     static List<CasterSlotType> Slots(params CasterSlotType[] slots) { return new List<CasterSlotType>(slots); }
 
-    const CasterSlotType MAIN_HUMAN = CasterSlotType.CST_PLAYER | CasterSlotType.CST_FIX | CasterSlotType.CST_Group1 | CasterSlotType.CST_MainPlayer;
+    internal const CasterSlotType MAIN_HUMAN = CasterSlotType.CST_PLAYER | CasterSlotType.CST_FIX | CasterSlotType.CST_Group1 | CasterSlotType.CST_MainPlayer;
     const CasterSlotType MAIN_AI = MAIN_HUMAN | CasterSlotType.CST_AI;
     const int INTRO_STAGE = 1473981682;
 

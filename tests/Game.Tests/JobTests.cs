@@ -95,31 +95,58 @@ public class JobTests : IDisposable
         Assert.True(MainGameRoot.s_lockAutoCombat);
         Assert.Equal("Battle", MainGameRoot.s_nextScene);
 
-        // BattleRoot.Awake/Update: 只跑邏輯事件重播, 重播完畢時交還給畫面
+        Assert.True(Replay(first, MainGameRoot.s_gameData, MainGameRoot.s_recoverStep).m_battleController.IsWaitingForPlayingCard());
+
+        // ProgressManager.OnToDoCommitting 清掉步驟: 下次啟動不再詢問
+        BattleRoot.ClearBattleSteps();
+        Assert.Equal(-1, MainGameRoot.GetStepBackupPath().LoadJsonData<BattleRoot.StepData>().m_seed);
+
+        // 一對二、可復活的戰鬥: 玩家陣營的施法者死亡時 ProgressManager.OnBringAlive 問玩家, 他答「是」;
+        // 重播時存下的復活步驟只回答玩家陣營, 敵人照樣死去
+        GameData team = BattleTests.MakeGameData(BattleType.BT_NvM, new List<CasterSlotType> { BattleTests.MAIN_HUMAN, CasterSlotType.CST_FIX_ENEMY, CasterSlotType.CST_FIX_ENEMY }, 1, 300f, new List<int> { 1, 0, 0 });
+        DB_Level.s_stageDataMap[team.m_stageID].m_resurrectable = true;
+        team.m_slotDataList[1].m_fixData.m_initLife = 400f;
+        first = new BattleHandler(false, true);
+        Assert.True(first.InitializeBattle(team));
+        first.RegisterEvent(BattleEventType.BE_Caster_PreBringAlive, first.m_battle, AnswerYesForThePlayer);
+        first.BeginBattle();
+        PlayUntil(first, 14);
+        Assert.Contains(BattleHandler.STEP_BRING_ALIVE, first.m_steps);
+        Replay(first, team, first.m_steps);
+    }
+
+    static Response AnswerYesForThePlayer(BattleObject invoker, BattleEventDesc desc, object data)
+    {
+        return ((Caster)invoker).m_team.m_teamID == TeamID.TID_PLAYER ? Response.R_CONFIRMED : Response.R_OK;
+    }
+
+    // BattleRoot.Awake/Update: 只跑邏輯事件重播 (ProgressManager 也註冊著), 重播完畢時交還給畫面; 局面與中斷時相同
+    static BattleHandler Replay(BattleHandler first, GameData gameData, List<byte> steps)
+    {
         var second = new BattleHandler(false, false);
-        Assert.True(second.InitializeBattle(MainGameRoot.s_gameData));
+        Assert.True(second.InitializeBattle(gameData));
+        second.RegisterEvent(BattleEventType.BE_Caster_PreBringAlive, second.m_battle, AnswerYesForThePlayer);
         int recovered = -1;
         second.RegisterBattleFinishRecoveringHandler(delegate(int index) { recovered = index; second.EventTypeMask = BattleEvent.EventTypeMask.All; });
         second.EventTypeMask = BattleEvent.EventTypeMask.Normal;
-        second.RecoverBattle(MainGameRoot.s_recoverStep);
+        second.RecoverBattle(steps);
         for (int i = 0; i < 200000 && recovered < 0; ++i)
             second.Update();
 
         Assert.Equal(first.m_steps.Count, recovered);
         Assert.Equal(first.m_steps, second.m_steps);
-        Assert.True(second.m_battleController.IsWaitingForPlayingCard());
+        Assert.Equal(first.m_battleState, second.m_battleState);
+        Assert.Equal(first.m_recurrectCount, second.m_recurrectCount);
         for (int i = 0; i < first.m_battleController.GetCasterCount(); ++i)
         {
             Caster a = first.m_battleController.GetCaster(i), b = second.m_battleController.GetCaster(i);
+            Assert.Equal(a.m_dead, b.m_dead);
             Assert.Equal(a.m_life, b.m_life);
             Assert.Equal(a.m_mana, b.m_mana);
             Assert.Equal(a.m_hand.m_cards.Count, b.m_hand.m_cards.Count);
             Assert.Equal(a.m_library.m_cards.Count, b.m_library.m_cards.Count);
         }
-
-        // ProgressManager.OnToDoCommitting 清掉步驟: 下次啟動不再詢問
-        BattleRoot.ClearBattleSteps();
-        Assert.Equal(-1, MainGameRoot.GetStepBackupPath().LoadJsonData<BattleRoot.StepData>().m_seed);
+        return second;
     }
 
     // Init 場景的 Sprite_Init, 狀態機停在 state 之前 (前面的步驟: 版本檢查、資源包、登入)

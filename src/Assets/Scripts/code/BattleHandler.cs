@@ -365,8 +365,9 @@ public class BattleHandler
     {
         Response response = Response.R_OK;
 
-        // While recovering, the resurrection asked of the player is answered from the steps
-        if (m_recovering && type == BattleEventType.BE_Caster_PreBringAlive)
+        // While recovering, the resurrection asked of the player (for his team's casters, as ProgressManager.OnBringAlive asks)
+        // is answered from the steps
+        if (m_recovering && type == BattleEventType.BE_Caster_PreBringAlive && invoker is Caster && ((Caster)invoker).m_team.m_teamID == TeamID.TID_PLAYER)
         {
             if (m_recoverIndex < m_recoverSteps.Count && m_recoverSteps[m_recoverIndex] == STEP_BRING_ALIVE)
             {

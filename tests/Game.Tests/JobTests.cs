@@ -441,6 +441,92 @@ public class JobServerTests : IClassFixture<GameServerFixture>, IDisposable
         Assert.NotNull(director.GetComponentInChildren<Director_Start>());
         UnityEngine.Object.Destroy(director);   // 離開主畫面: DirectorRoot.OnDestroy 放開導覽
         PlayerLoopHost.RunFrame(0.05f);
+
+        // 關卡的導覽 (其餘導覽都已完成), 完成一個 (CompleteDirector) 後再進主畫面才輪到下一個: 還沒打過 1v2 關卡時是 1v2 導覽;
+        // 第一章打完、首領關卡還沒打過時是首領導覽; 22 級、有飾品、打過關卡 883865664 而戒指欄空著時是飾品導覽
+        Assert.True(m_server.GiveExp(player.PlayerGuid, 10000000));
+        Assert.True(m_server.GiveJewelry(player.PlayerGuid, DB_Jewelry.JewelryMap.Values.First(f => f.m_equipSlot == PassiveSlot.PS_Ring).m_id, 1));
+        player = Reload(player);
+        player.SetFlag(PlayerData.Flags.PF_Director_All & ~(PlayerData.Flags.PF_Director_1v2 | PlayerData.Flags.PF_Director_Boss | PlayerData.Flags.PF_Director_Jewelry));
+        MainGameRoot.SetPlayerData(player);
+        void Tour<T>(PlayerData.Flags flag) where T : Director_Base
+        {
+            director = new GameObject("Director");
+            director.AddComponent<DirectorRoot>();
+            Assert.NotNull(director.GetComponentInChildren<T>());
+            DirectorRoot.CompleteDirector(flag);
+            UnityEngine.Object.Destroy(director);
+            PlayerLoopHost.RunFrame(0.05f);
+        }
+        Tour<Director_1v2>(PlayerData.Flags.PF_Director_1v2);
+        foreach (StageData stage in DB_Level.s_levelData.m_campaignData.m_chapterList[0].m_stageList)
+            player.CompleteStage(stage);
+        Tour<Director_Boss>(PlayerData.Flags.PF_Director_Boss);
+        player.CompleteStage(DB_Level.s_stageDataMap[883865664]);
+        Tour<Director_Jewelry>(PlayerData.Flags.PF_Director_Jewelry);
+    }
+
+    // 選同伴 (job 31): 首領關卡的同伴欄由玩家選人、AI 出手, Sprite_Stage 把它留空 (Sprite_Slot → Sprite_Portrait.SetEmptyData)。
+    // 點它開的同伴選單 (Sprite_AllySelector) 是預製物 (Prefabs/Main/Level/AllySelector): 它的好友頁列出 RequestFriendData 的角色,
+    // 選了就以那個回答回到欄位。確認時向伺服器登記戰鬥, 好友的角色在同伴欄; 贏了 ProgressManager 提交, 用了好友另得好友金幣
+    [Fact]
+    public void AFriendChosenForTheAllySlotFightsInTheBattle()
+    {
+        PlayerData friend = LogIn("戰友");
+        PlayerData player = LogIn("隊長");
+        Assert.True(m_server.AddFriendRequest(player.PlayerGuid, friend.PlayerID));
+        Assert.True(m_server.AcceptFriendRequest(friend.PlayerGuid, player.PlayerID));
+        Assert.True(m_server.UnlockLevel(player.PlayerGuid));   // 首領關卡在第二章
+        player = Reload(player);
+        MainGameRoot.SetPlayerData(player);
+        StageData stage = DB_Level.s_stageDataMap[874634674];
+
+        // Prefabs/Main/Level/Stage 與 Portrait: Sprite_Stage.SetData、Sprite_Slot、Sprite_Portrait 走訪的節點
+        Transform portrait = new GameObject("Portrait", typeof(LongPressListener), typeof(TweenPosition)).transform;
+        ScreenTests.Node(portrait, "Sprite", typeof(UISprite));
+        ScreenTests.Node(portrait, "Label", typeof(UILabel));
+        ScreenTests.Node(portrait, "Label/AI", typeof(UISprite), typeof(BoxCollider2D), typeof(UIEventListener));
+        portrait.gameObject.AddComponent<Sprite_Portrait>();
+        DataNodeBase.s_template_Portrait = portrait.gameObject;
+        Transform screen = new GameObject("Stage").transform;
+        foreach (string slot in new[] { "T1S0", "T1S1", "T2S0" })
+        {
+            ScreenTests.Node(screen, slot + "/Arrow", typeof(UISprite));
+            ScreenTests.Node(screen, slot + "/Target");
+            ScreenTests.Node(screen, slot, typeof(Sprite_Slot));
+        }
+        ScreenTests.Node(screen, "Title/Description", typeof(UILabel));
+        ScreenTests.Node(screen, "LootFrame/Grid", typeof(UIGrid));
+        ScreenTests.Node(screen, "Loot", typeof(UIEventListener));
+        ScreenTests.Node(screen, "Auto/Lock");
+        ScreenTests.Node(screen, "Auto", typeof(UISprite));
+        Sprite_Stage stageScreen = screen.gameObject.AddComponent<Sprite_Stage>();
+        stageScreen.SetData(new DataNodeStage(stage));
+
+        Sprite_Portrait ally = screen.Find("T1S1").GetComponent<Sprite_Slot>().PortraitScript;
+        Assert.True(ally.m_isEmpty);
+        Assert.Equal(Sprite_Portrait.AIState.ForceOn, ally.m_isAI);
+
+        // 同伴選單的好友頁: 選好友的角色
+        CharacterPackData chosen = m_server.RequestFriendData(player.PlayerGuid).Single();
+        JobTests.Call(ally, "OnFinishSelectCharacter", chosen.m_characterData, true, chosen.m_playerID);
+        Assert.False(ally.m_isEmpty);
+
+        stageScreen.OnConfirmClicked(null);
+        Assert.Equal("Battle", MainGameRoot.s_nextScene);
+        SlotData allySlot = MainGameRoot.s_gameData.m_slotDataList[1];
+        Assert.Equal(friend.PlayerID, allySlot.m_playerID);
+        Assert.Equal(friend.CurrentCharacterTID, allySlot.m_tid);
+        Assert.Equal(friend.CurrentCharacter.Nickname, allySlot.m_fixData.m_name);
+
+        MainGameRoot.s_battleResult = true;   // ProgressManager.PlayEndAnimation
+        GameObject battle = new GameObject("Progress");
+        battle.SetActive(false);
+        JobTests.Call(battle.AddComponent<ProgressManager>(), "DoCommitting");
+        Assert.Equal(DB_Curve.GetFriendBonus(), MainGameRoot.s_generalRewardData.m_bonusGold);
+        PlayerData saved = Reload(player);
+        Assert.Equal(saved.Money, MainGameRoot.s_playerData.Money);
+        Assert.Equal(saved.CurrentExp, MainGameRoot.s_playerData.CurrentExp);
     }
 
     // 戰鬥結果與獎勵 (job 35): 贏了序章, ProgressManager.DoCommitting 向伺服器提交並算出獎勵 (GeneralRewardData), 用戶端的

@@ -420,6 +420,22 @@ public class ServerTests : IClassFixture<GameServerFixture>
         Assert.Equal(0, m_server.RequestReinforceExp(player.PlayerGuid));
         Assert.Equal(0, m_server.GainReinforceExp(player.PlayerGuid));
         Assert.Equal(-1, m_server.RequestReinforceExp(Guid.NewGuid()));
+
+        // 好友在首領關卡的同伴欄 (由玩家選人) 帶援軍出戰並獲勝: 援軍得到同樣的經驗值, 收取後歸零
+        PlayerData friend = NewPlayer("出戰");
+        m_server.AddFriendRequest(friend.PlayerGuid, player.PlayerID);
+        m_server.AcceptFriendRequest(player.PlayerGuid, friend.PlayerID);
+        m_server.UnlockLevel(friend.PlayerGuid);
+        StageData stage = DB_Level.s_stageDataMap[874634674];
+        CharacterData reinforce = m_server.RequestFriendData(friend.PlayerGuid).Single().m_characterData;
+        GameData request = new GameData() { m_stageID = stage.m_id };
+        request.m_slotDataList.Add(new SlotData() { m_guid = friend.PlayerGuid, m_playerID = friend.PlayerID, m_tid = friend.CurrentCharacterTID, m_fixData = friend.CurrentCharacter.ConvertToFixData(0), m_origSlot = 0, m_slotType = stage.m_slotDescriptors[0] | CasterSlotType.CST_MainPlayer });
+        request.m_slotDataList.Add(new SlotData() { m_guid = friend.PlayerGuid, m_playerID = player.PlayerID, m_tid = reinforce.TID, m_fixData = reinforce.ConvertToFixData(0), m_origSlot = 1, m_slotType = stage.m_slotDescriptors[1] });
+        request.m_slotDataList.Add(new SlotData() { m_guid = friend.PlayerGuid, m_fixData = stage.m_fixDataList[0], m_origSlot = 2, m_slotType = stage.m_slotDescriptors[2] });
+        Assert.True(m_server.CommitBattleResult(friend.PlayerGuid, m_server.RegisterBattle(friend.PlayerGuid, request), true));
+        Assert.Equal(stage.GetExperienceGain(), m_server.RequestReinforceExp(player.PlayerGuid));
+        Assert.Equal(stage.GetExperienceGain(), m_server.GainReinforceExp(player.PlayerGuid));
+        Assert.Equal(0, m_server.RequestReinforceExp(player.PlayerGuid));
     }
 
     [Fact]

@@ -150,9 +150,6 @@ public class DataSwitch
             case PackageType.GetAttachment:
             case PackageType.DeleteMail:
             case PackageType.RequestInvitationReward:
-            case PackageType.RequestMail:
-            case PackageType.RequestStrangerData:
-            case PackageType.RequestWheelReward:
                break;
             default:
                Console.WriteLine("Illegal Type!!");

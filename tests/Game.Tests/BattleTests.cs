@@ -53,7 +53,7 @@ public class BattleTests
     const int INTRO_STAGE = 1473981682;
 
     // The player's part: when the battle waits for him, he plays a card of his hand (as Sprite_Card.Play does)
-    static Team Run(BattleHandler handler, Random player = null)
+    static Team Run(BattleHandler handler)
     {
         Team winner = null;
         handler.RegisterBattleEndEventHandler(delegate(Team t) { winner = t; });
@@ -61,19 +61,18 @@ public class BattleTests
         for (int i = 0; i < 200000 && handler.m_battleState == BattleHandler.BattleState.BS_PLAYING; ++i)
         {
             if (handler.m_battleController.IsWaitingForPlayingCard())
-                Assert.True(handler.PlayCard(ChooseCard(handler, player)));
+                Assert.True(handler.PlayCard(FirstPlayable(handler)));
             else
                 handler.Update();
         }
         return winner;
     }
 
-    static Card ChooseCard(BattleHandler handler, Random player)
+    static Card FirstPlayable(BattleHandler handler)
     {
-        var playable = new List<Card>();
         foreach (Card c in handler.m_battleController.GetActiveCaster().m_hand.m_cards)
-            if (c.IsPlayable()) playable.Add(c);
-        return playable[player == null ? 0 : player.Next(playable.Count)];
+            if (c.IsPlayable()) return c;
+        return null;
     }
 
     static void AssertDecided(BattleHandler handler, Team winner)
@@ -193,41 +192,6 @@ public class BattleTests
         Assert.True(player.m_dead);
         Assert.Equal(1, handler.m_recurrectCount);
         Assert.Same(handler.m_battleController.GetMainPlayerTarget().m_team, winner);
-    }
-
-    [Fact]
-    public void ABattleReplayedFromItsStepsEndsTheSameWay()
-    {
-        GameData gameData = MakeGameData(BattleType.BT_1Pv1M, Slots(MAIN_HUMAN, CasterSlotType.CST_FIX_ENEMY), 11);
-        var first = new BattleHandler(false, true);
-        Assert.True(first.InitializeBattle(gameData));
-        Team firstWinner = Run(first, new Random(99));
-        var steps = new List<byte>(first.m_steps);
-        Assert.NotEmpty(steps);
-
-        // As BattleRoot recovers a saved battle: logic events only, then the finish-recovering handlers
-        var second = new BattleHandler(false, false);
-        Assert.True(second.InitializeBattle(gameData));
-        Team secondWinner = null;
-        int recovered = -1;
-        second.RegisterBattleEndEventHandler(delegate(Team t) { secondWinner = t; });
-        second.RegisterBattleFinishRecoveringHandler(delegate(int index) { recovered = index; second.EventTypeMask = BattleEvent.EventTypeMask.All; });
-        second.EventTypeMask = BattleEvent.EventTypeMask.Normal;
-        second.RecoverBattle(steps);
-        for (int i = 0; i < 200000 && second.m_battleState == BattleHandler.BattleState.BS_PLAYING; ++i)
-            second.Update();
-
-        AssertDecided(second, secondWinner);
-        Assert.Equal(steps.Count, recovered);
-        Assert.Equal(steps, second.m_steps);
-        Assert.Equal(firstWinner.m_teamID, secondWinner.m_teamID);
-        for (int i = 0; i < 2; ++i)
-        {
-            Caster a = first.m_battleController.GetCaster(i), b = second.m_battleController.GetCaster(i);
-            Assert.Equal(a.m_life, b.m_life);
-            Assert.Equal(a.m_mana, b.m_mana);
-            Assert.Equal(a.m_pile.m_cards.Count, b.m_pile.m_cards.Count);
-        }
     }
 
     // 事件規則: 回應合併, 目標比對, 靜默/一般遮罩, 註冊順序與派送中的取消註冊

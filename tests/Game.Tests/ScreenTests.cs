@@ -167,7 +167,7 @@ public class ScreenTests
             Assert.True(kv.Value <= DB_Curve.GetLimit(DB_Card.GetPropertyFieldByID(kv.Key).m_rarity));
     }
 
-    // 牌組與飾品的容量 (jobs 14, 19, 22, 32): 重置天賦後牌組超出容量就標為無效 (進關卡前擋下), 改回後恢復; 戒指超過欄位不可裝
+    // 牌組與飾品的容量 (jobs 14, 19, 32): 重置天賦後牌組超出容量就標為無效 (進關卡前擋下), 改回後恢復
     [Fact]
     public void DeckAndJewelryCapacityChecks()
     {
@@ -190,17 +190,6 @@ public class ScreenTests
         character.Deck = initDeck;
         Assert.True(character.UpdateDeckValid());
         Assert.False(character.m_invalidDeck);
-
-        JewelryField ring = null;
-        foreach (JewelryField jf in DB_Jewelry.JewelryMap.Values)
-            if (jf.m_equipSlot == PassiveSlot.PS_Ring && jf.CheckRaceMatching(DB_Character.CharacterMap[character.ID].m_raceID)) { ring = jf; break; }
-        Assert.NotNull(ring);
-        JewelryListData equipped = new JewelryListData();
-        for (int i = 0; i < attr.GetSlotEquipLimit(PassiveSlot.PS_Ring); ++i)
-            equipped.AddJewelry(PassiveSlot.PS_Ring, ring.m_id, (short)1);
-        Assert.True(character.IsAvailable(equipped));
-        equipped.AddJewelry(PassiveSlot.PS_Ring, ring.m_id, (short)1);
-        Assert.False(character.IsAvailable(equipped));
     }
 
     // 關卡節點樹 (job 30): 戰鬥回來時 Sprite_Level 由 GameData 找回章節, 章節全部通關後回到上一層

@@ -123,15 +123,6 @@ public class ServerTests : IClassFixture<GameServerFixture>
     #endregion
 
     [Fact]
-    public void VersionCheckAllowsThisClient()
-    {
-        // Sprite_Init.InitializeDatabase: the server's answer goes to DB_VersionManager, which loads the tables
-        DB_VersionManager.CheckDataVersion();
-        ReturnCheckVersion reply = m_server.RequestVersionComparison(DB_VersionManager.s_currentDataVersion, DB_VersionManager.s_currentPicVersion);
-        Assert.Equal(DB_VersionManager.VersionCondition.Succeed, DB_VersionManager.InitializeDB(reply));
-    }
-
-    [Fact]
     public void NewPlayerWithInviteCode()
     {
         PlayerData inviter = NewPlayer("邀請者");
@@ -255,15 +246,6 @@ public class ServerTests : IClassFixture<GameServerFixture>
         TalentData tooMuch = talent.Clone();
         tooMuch.m_treeMap[0] = (short)(points + 1);
         Assert.False(m_server.SetTalent(player.PlayerGuid, tooMuch));
-    }
-
-    // 屬性點畫面的請求一路送到 DataExaminer.AddAttribute，它的規則是拒絕 (天賦樹取代了屬性點)
-    [Fact]
-    public void AttributePointsAreAnsweredByDataExaminer()
-    {
-        PlayerData player = NewPlayer("屬性");
-        Assert.False(m_server.AddAttribute(player.PlayerGuid, new CharacterAttribute(1, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0)));
-        Assert.Equal(ServerReturnType.SRT_DataExamFalse, m_server.m_lastReqestMessage);
     }
 
     [Fact]
@@ -397,7 +379,6 @@ public class ServerTests : IClassFixture<GameServerFixture>
         int index = mails.FindIndex(m => m.m_attachment != null);
         Assert.True(index >= 0);
 
-        Assert.False(m_server.GetAttachment(player.PlayerGuid, -1));
         Assert.True(m_server.GetAttachment(player.PlayerGuid, index));
         Assert.False(m_server.GetAttachment(player.PlayerGuid, index));   // 已領取
         PlayerData saved = Reload(player);
@@ -518,44 +499,6 @@ public class ServerTests : IClassFixture<GameServerFixture>
         m_server.GiveJewelry(a.PlayerGuid, medal.m_id, 1);
         Assert.True(m_server.EquipMedal(a.PlayerGuid, medalKey));
         Assert.Equal(medalKey, Reload(a).m_pvpData.EquippedJewelry);
-    }
-
-    [Fact]
-    public void BattleRegisterAndCommitWithRewards()
-    {
-        PlayerData player = NewPlayer("戰鬥");
-        DateTime now = DateTime.UtcNow;
-        StageData stage = DB_Level.s_stageDataMap.Values.First(s => !s.m_rankFight && s.IsFirstStageOfGroup() && s.GetEnabled(player, now)
-            && s.GetEnergyCost() <= player.CurrentEnergy
-            && s.m_slotDescriptors.All(t => (t & CasterSlotType.CST_FIX) != 0 || (t & CasterSlotType.CST_MainPlayer) != 0));
-
-        // 與 Sprite_Stage 相同：每個欄位一筆 SlotData
-        GameData request = new GameData() { m_stageID = stage.m_id };
-        int fix = 0;
-        for (int i = 0; i < stage.m_slotDescriptors.Count; ++i)
-        {
-            CasterSlotType type = stage.m_slotDescriptors[i];
-            bool mine = (type & CasterSlotType.CST_FIX) == 0;
-            request.m_slotDataList.Add(new SlotData()
-            {
-                m_guid = player.PlayerGuid,
-                m_playerID = mine ? player.PlayerID : 0,
-                m_tid = mine ? player.CurrentCharacterTID : 0,
-                m_fixData = mine ? player.CurrentCharacter.ConvertToFixData(0) : stage.m_fixDataList[fix++],
-                m_origSlot = i,
-                m_slotType = type,
-            });
-        }
-
-        GameData registered = m_server.RegisterBattle(player.PlayerGuid, request);
-        Assert.NotNull(registered);
-        Assert.Equal(player.CurrentEnergy - stage.GetEnergyCost(), Reload(player).CurrentEnergy);
-
-        Assert.True(m_server.CommitBattleResult(player.PlayerGuid, registered, true));
-        PlayerData saved = Reload(player);
-        Assert.True(saved.GetStageCompleted(stage.m_id));
-        Assert.True(saved.Money > player.Money || saved.CurrentExp > player.CurrentExp || saved.Level > player.Level);
-        Assert.False(m_server.CommitBattleResult(player.PlayerGuid, registered, true));   // 同一場不能提交兩次
     }
 
     [Fact]

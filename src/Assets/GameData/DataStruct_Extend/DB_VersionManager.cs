@@ -68,7 +68,7 @@ public static class DB_VersionManager
 
 		TextAsset textAsset = (TextAsset)Resources.Load("Data/" + fileName) as TextAsset;
 		string dataStr2 = (textAsset) ? textAsset.text : string.Empty;
-		clientVersion = (dataStr2 == string.Empty) ? -1 : int.Parse(dataStr2);
+		clientVersion = int.Parse(dataStr2);
 	}
 
 	/// <summary>
@@ -261,9 +261,8 @@ public static class DB_VersionManager
 		}
 		catch
 		{
+			Macro.InitializeAllDB();
 			condition |= VersionCondition.ErrorUpdData;
-			try { Macro.InitializeAllDB(); }
-			catch { }
 		}
 
 		if (tmpCondition == VersionCondition.CanUpdate)

@@ -584,7 +584,7 @@ public class DataExaminer {
 	}
 	
 	public bool GetAttachment (PlayerData playerData, int mailIndex, ref Attachment outAttachment) {
-		if (playerData != null && mailIndex >= 0 && playerData.MailList.Count > mailIndex) {
+		if (playerData != null && playerData.MailList.Count > mailIndex) {
 			Mail mail = playerData.MailList[mailIndex];
 			
 			outAttachment = mail.m_attachment;
@@ -600,7 +600,7 @@ public class DataExaminer {
 	}
 	
 	public bool DeleteMail (PlayerData playerData, int mailIndex) {
-		if (playerData != null && mailIndex >= 0 && playerData.MailList.Count > mailIndex) {
+		if (playerData != null && playerData.MailList.Count > mailIndex) {
 			playerData.MailList.RemoveAt (mailIndex);
 			return true;
 		}

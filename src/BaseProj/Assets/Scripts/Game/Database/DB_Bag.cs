@@ -218,7 +218,6 @@ public static class DB_Bag {
     
     public static void UninitializeDB() {
         s_bagMap.Clear();
-        s_jewelryBagMap.Clear();
     }
     #endregion
 

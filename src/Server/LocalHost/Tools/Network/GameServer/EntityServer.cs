@@ -17,7 +17,6 @@ public class EntityServer : BasicServer
 
     BasePackage      m_deliveringMessage = null;
     ServerReturnType m_asyncFailure      = ServerReturnType.SRT_Failed;  // 背景請求失敗的原因
-    readonly object  m_requestLock       = new object();                 // 同步與背景請求輪流使用 m_connector
     protected PackageType  m_usingType         = PackageType.NotAvailable;
 
 
@@ -83,7 +82,6 @@ public class EntityServer : BasicServer
 		if( m_forUnity )
 			MainGameRoot.LockUserControl();
 
-        Monitor.Enter(m_requestLock);
         m_connector.Debug("prepareRequest--" + send.type);
         int retryTime = 100;
         try
@@ -155,7 +153,6 @@ public class EntityServer : BasicServer
             	m_connector.SaveDebug();
 				MainGameRoot.UnlockUserControl();
 			}
-            Monitor.Exit(m_requestLock);
         }
 
         SetMessage( retryTime <= 0 ? ServerReturnType.SRT_Timeout : ServerReturnType.SRT_Failed);
@@ -182,7 +179,6 @@ public class EntityServer : BasicServer
         BasePackage el = m_deliveringMessage;
 
 
-        Monitor.Enter(m_requestLock);
         m_connector.Debug("prepareRequest--" + el.type);
         try
         {
@@ -253,7 +249,6 @@ public class EntityServer : BasicServer
             {
                 m_connector.SaveDebug();
             }
-            Monitor.Exit(m_requestLock);
         }
         m_asyncFailure = retryTime <= 0 ? ServerReturnType.SRT_Timeout : ServerReturnType.SRT_Failed;
         SetMessage( m_asyncFailure );

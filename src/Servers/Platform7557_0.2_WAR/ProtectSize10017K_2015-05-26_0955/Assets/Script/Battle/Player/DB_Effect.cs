@@ -70,7 +70,6 @@ public class DB_Effect
     public static void UninitializeDB() 
     {
         m_effectMap.Clear();
-        m_passiveEffectMap.Clear();
     }
 
     public static EffectDesc GetEffectDesc(int cardID, EffectType type)

@@ -238,9 +238,8 @@ public class ScreenTests
         Assert.Equal(player.MaxEnergy, player.CurrentEnergy);
     }
 
-    // 設定 (job 47) 與音效 (job 49): 點效能/音樂/音效的開關; 音樂關掉時播放器停下, 音效關掉時不再播放
-    [Fact]
-    public void SettingsScreenSetsFrameRateMusicAndSound()
+    // 場景裡的 MusicManager (兩個播放器) 與 SoundManager
+    static MusicManager SceneAudio()
     {
         MusicManager.s_this = null;
         SoundManager.s_this = null;
@@ -249,6 +248,14 @@ public class ScreenTests
         music.AddComponent<AudioSource>();
         MusicManager manager = music.AddComponent<MusicManager>();
         new GameObject("SoundManager").AddComponent<SoundManager>();
+        return manager;
+    }
+
+    // 設定 (job 47) 與音效 (job 49): 點效能/音樂/音效的開關; 音樂關掉時播放器停下, 音效關掉時不再播放
+    [Fact]
+    public void SettingsScreenSetsFrameRateMusicAndSound()
+    {
+        MusicManager manager = SceneAudio();
 
         Transform fps = new GameObject("FPS").transform;
         foreach (string b in new[] { "Performance/60", "Performance/30", "Performance/15", "Music/On", "Music/Off", "Sound/On", "Sound/Off", "ResetAccount" })
@@ -282,13 +289,7 @@ public class ScreenTests
     [Fact]
     public void MusicFadesInTheSceneTrackAndSoundsPlay()
     {
-        MusicManager.s_this = null;
-        SoundManager.s_this = null;
-        GameObject music = new GameObject("MusicManager");
-        music.AddComponent<AudioSource>();
-        music.AddComponent<AudioSource>();
-        MusicManager manager = music.AddComponent<MusicManager>();
-        new GameObject("SoundManager").AddComponent<SoundManager>();
+        MusicManager manager = SceneAudio();
         MusicDefinition definition = new GameObject("MusicDefinition").AddComponent<MusicDefinition>();
         definition.m_availableMusic = new List<string> { "Title", "CombatVictory01" };
 

@@ -512,26 +512,14 @@ public class JobServerTests : IClassFixture<GameServerFixture>, IDisposable
         Tour<Director_Jewelry>(PlayerData.Flags.PF_Director_Jewelry);
     }
 
-    // 選同伴 (job 31): 首領關卡的同伴欄由玩家選人、AI 出手, Sprite_Stage 把它留空 (Sprite_Slot → Sprite_Portrait.SetEmptyData)。
-    // 點它開的同伴選單 (Sprite_AllySelector) 是預製物 (Prefabs/Main/Level/AllySelector): 它的好友頁列出 RequestFriendData 的角色,
-    // 選了就以那個回答回到欄位。確認時向伺服器登記戰鬥, 好友的角色在同伴欄; 贏了 ProgressManager 提交, 用了好友另得好友金幣
-    [Fact]
-    public void AFriendChosenForTheAllySlotFightsInTheBattle()
+    // Prefabs/Main/Level/Stage 與 Portrait: Sprite_Stage.SetData、Sprite_Slot、Sprite_Portrait 走訪的節點
+    static Transform StageScreen(StageData stage)
     {
-        PlayerData friend = LogIn("戰友");
-        PlayerData player = LogIn("隊長");
-        Assert.True(m_server.AddFriendRequest(player.PlayerGuid, friend.PlayerID));
-        Assert.True(m_server.AcceptFriendRequest(friend.PlayerGuid, player.PlayerID));
-        Assert.True(m_server.UnlockLevel(player.PlayerGuid));   // 首領關卡在第二章
-        player = Reload(player);
-        MainGameRoot.SetPlayerData(player);
-        StageData stage = DB_Level.s_stageDataMap[874634674];
-
-        // Prefabs/Main/Level/Stage 與 Portrait: Sprite_Stage.SetData、Sprite_Slot、Sprite_Portrait 走訪的節點
         Transform portrait = new GameObject("Portrait", typeof(LongPressListener), typeof(TweenPosition)).transform;
         ScreenTests.Node(portrait, "Sprite", typeof(UISprite));
         ScreenTests.Node(portrait, "Label", typeof(UILabel));
         ScreenTests.Node(portrait, "Label/AI", typeof(UISprite), typeof(BoxCollider2D), typeof(UIEventListener));
+        ScreenTests.Node(portrait, "Label/G1");
         portrait.gameObject.AddComponent<Sprite_Portrait>();
         DataNodeBase.s_template_Portrait = portrait.gameObject;
         Transform screen = new GameObject("Stage").transform;
@@ -548,6 +536,24 @@ public class JobServerTests : IClassFixture<GameServerFixture>, IDisposable
         ScreenTests.Node(screen, "Auto", typeof(UISprite));
         Sprite_Stage stageScreen = screen.gameObject.AddComponent<Sprite_Stage>();
         stageScreen.SetData(new DataNodeStage(stage));
+        return screen;
+    }
+
+    // 選同伴 (job 31): 首領關卡的同伴欄由玩家選人、AI 出手, Sprite_Stage 把它留空 (Sprite_Slot → Sprite_Portrait.SetEmptyData)。
+    // 點它開的同伴選單 (Sprite_AllySelector) 是預製物 (Prefabs/Main/Level/AllySelector): 它的好友頁列出 RequestFriendData 的角色,
+    // 選了就以那個回答回到欄位。確認時向伺服器登記戰鬥, 好友的角色在同伴欄; 贏了 ProgressManager 提交, 用了好友另得好友金幣
+    [Fact]
+    public void AFriendChosenForTheAllySlotFightsInTheBattle()
+    {
+        PlayerData friend = LogIn("戰友");
+        PlayerData player = LogIn("隊長");
+        Assert.True(m_server.AddFriendRequest(player.PlayerGuid, friend.PlayerID));
+        Assert.True(m_server.AcceptFriendRequest(friend.PlayerGuid, player.PlayerID));
+        Assert.True(m_server.UnlockLevel(player.PlayerGuid));   // 首領關卡在第二章
+        player = Reload(player);
+        MainGameRoot.SetPlayerData(player);
+        Transform screen = StageScreen(DB_Level.s_stageDataMap[874634674]);
+        Sprite_Stage stageScreen = screen.GetComponent<Sprite_Stage>();
 
         Sprite_Portrait ally = screen.Find("T1S1").GetComponent<Sprite_Slot>().PortraitScript;
         Assert.True(ally.m_isEmpty);
@@ -573,6 +579,42 @@ public class JobServerTests : IClassFixture<GameServerFixture>, IDisposable
         PlayerData saved = Reload(player);
         Assert.Equal(saved.Money, MainGameRoot.s_playerData.Money);
         Assert.Equal(saved.CurrentExp, MainGameRoot.s_playerData.CurrentExp);
+    }
+
+    // 隊伍與換位 (job 31, 打寶導覽 Director_Loot): 活動章節列出的最後一關是隊伍關卡, 同伴欄選玩家自己的另一個角色。把同伴的頭像
+    // 拖到主角的欄位 (OnDragDropEnd) 兩人互換, 再開啟同伴的 AI (OnAIClicked); 確認時伺服器照互換後的順序登記, 同伴由 AI 出手
+    [Fact]
+    public void ASwappedCompanionSetToAIIsPlayedByTheAI()
+    {
+        PlayerData player = LogIn("換位");
+        short other = DB_Character.CharacterMap.Keys.First(id => id != player.CurrentCharacter.ID);
+        Currency cost = DB_Character.GetCharacterFieldByID(other).m_unlockCost_1;
+        Assert.True(m_server.GiveMoney(player.PlayerGuid, (int)cost.m_gold) && m_server.GiveStone(player.PlayerGuid, cost.m_stone));
+        Assert.True(m_server.UnlockCharacterID(player.PlayerGuid, other, cost));
+        player = Reload(player);
+        MainGameRoot.SetPlayerData(player);
+        StageData stage = DB_Level.s_levelData.m_activityData.m_chapterList.Single(c => c.m_id == 1839617460)
+            .m_stageList.Last(s => s.GetNeedToShow(player, DateTime.UtcNow)).Clone();
+        stage.m_lootTable.m_cardTable.Clear();   // 掉落物的預製物不在專案裡: 畫面不列掉落物, 伺服器照原關卡登記
+        stage.m_lootTable.m_jewelryTable.Clear();
+        Transform screen = StageScreen(stage);
+
+        Sprite_Portrait main = screen.Find("T1S0").GetComponent<Sprite_Slot>().PortraitScript;
+        Sprite_Portrait companion = screen.Find("T1S1").GetComponent<Sprite_Slot>().PortraitScript;
+        JobTests.Call(companion, "OnFinishSelectCharacter", player.CharacterIDData[other].GetSlotData(1), false, player.PlayerID);
+        companion.transform.parent = screen.Find("T1S0");
+        JobTests.Call(companion, "OnDragDropEnd");
+        Assert.Same(companion, screen.Find("T1S0").GetComponent<Sprite_Slot>().PortraitScript);
+        Assert.Same(main, screen.Find("T1S1").GetComponent<Sprite_Slot>().PortraitScript);
+        ScreenTests.Click(companion.transform, "Label/AI");
+
+        screen.GetComponent<Sprite_Stage>().OnConfirmClicked(null);
+        Assert.Equal("Battle", MainGameRoot.s_nextScene);
+        Assert.Equal(new[] { 1, 0, 2 }, MainGameRoot.s_gameData.m_slotDataList.Select(s => s.m_origSlot));
+        var handler = new BattleHandler(false, true);
+        Assert.True(handler.InitializeBattle(MainGameRoot.s_gameData));
+        Assert.True(handler.m_battleController.GetCaster(0).m_isAI);
+        Assert.False(handler.m_battleController.GetCaster(1).m_isAI);
     }
 
     // 戰鬥結果與獎勵 (job 35): 贏了序章, ProgressManager.DoCommitting 向伺服器提交並算出獎勵 (GeneralRewardData), 用戶端的

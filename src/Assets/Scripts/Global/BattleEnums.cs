@@ -215,7 +215,7 @@ public enum CasterSlotType
     CST_Group1 = 0x20,
     CST_Group2 = 0x40,
     CST_PvP = 0x80,
-    CST_AIPVP = 0x100,
+    CST_AIPVP = 0x100 | CST_AI,
     CST_RANDOM_GROUP = 0x200,
     Healable = 0x800,
     ST_Forced = 0x1000,

@@ -812,7 +812,7 @@ public class DataExaminer {
 						});
 						
 						// Refund 
-						int returnMoney = DB_Curve.GetExchangeCost (buyingCard.m_rarity);
+						int returnMoney = DB_Curve.GetExchangeCost (sellingCard.m_rarity);
 						
 						
 						// notify offerList

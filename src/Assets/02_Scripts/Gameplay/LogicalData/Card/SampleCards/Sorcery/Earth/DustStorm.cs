@@ -48,6 +48,8 @@ public class DustStorm : Sorcery {
 
         foreach (Caster caster in forceTeam.m_casters) {
             if (ai.CheckInDangerLifeRate(caster) && caster.m_ground.m_cards.Count > 0) {
+                currentLifePoint = 0;
+                daPointTotal = 0;
 
                 foreach (Card card in caster.m_ground.m_cards) {
                     currentLifePoint += card.GetCurrentLife();

@@ -487,8 +487,10 @@ public class PlaneWalker : Creature {
 				    if( target == this && desc.m_origPlace is Ground && desc.m_finalPlace is Ground ) {
 					    InitValue();
 				    }else if( desc.m_finalPlace is Nether || desc.m_finalPlace is Ground ) {
-					    m_manaDecrease += 50;
-                        InvalidateUIStatus();
+					    if( !( desc.m_origPlace is Nether || desc.m_origPlace is Ground ) ) {
+						    m_manaDecrease += 50;
+                            InvalidateUIStatus();
+					    }
 					    if( desc.m_finalPlace is Nether ) {
 						    GainLifeBy( this , CalcMaxLife() - m_life );
 					    }

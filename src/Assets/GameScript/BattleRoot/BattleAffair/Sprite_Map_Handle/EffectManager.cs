@@ -113,6 +113,7 @@ public class EffectManager : SilentBehaviour
                     postDesc.m_cusBehaviour = null;
                     StartCoroutine(WaitForSecondAndPlay(designatedDesc.m_styleParam, sourceTrans, source, target, postDesc));
                 }
+                Destroy(effectObj);
                 effectObj = GetEffect(designatedDesc.m_resourceName);
                 desc = designatedDesc;
             }
@@ -550,11 +551,12 @@ public class EffectManager : SilentBehaviour
         {
             GameObject effectTemplate = Resources.Load<GameObject>(effectDesc.m_resourceName);
             ParticleEffect effect = null;
-            GameObject effectObj = Instantiate<GameObject>(effectTemplate);
+            GameObject effectObj = null;
             if (effectDesc.m_targetType == EffectTarget.CT_Default)
             {
                 foreach (BattleObject target in attackDesc.m_targets)
                 {
+                    effectObj = Instantiate<GameObject>(effectTemplate);
                     ParticleEffect particle = PlayEffect(effectObj, card, target, effectDesc);
                     if (effect == null)
                         effect = particle;
@@ -562,6 +564,7 @@ public class EffectManager : SilentBehaviour
             }
             else
             {
+                effectObj = Instantiate<GameObject>(effectTemplate);
                 effect = PlayEffect(effectObj, card, null, effectDesc);
             }
             if (effect == null || effect.m_soundSource == null || effect.m_soundSource == string.Empty)

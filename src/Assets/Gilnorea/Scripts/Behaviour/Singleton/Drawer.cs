@@ -84,6 +84,7 @@ public class Drawer
         if (rngVal < prob.m_probL) { rarity = CardRarity.CR_Legendary; }
         else if (rngVal < prob.m_probM) { rarity = CardRarity.CR_Miracle; }
         else if (rngVal < prob.m_probR) { rarity = CardRarity.CR_Rare; }
+        if (!m_listByRarity.ContainsKey(rarity) || m_totalProbability[rarity] <= 0) { return -1; }
         var listIP = m_listByRarity[rarity];
         var totalProb = m_totalProbability[rarity];
         var rngProb = MyHash.HashIntToInt(seed) % totalProb;
@@ -122,6 +123,7 @@ public class Drawer
             if (rngVal < prob.m_probL) { rarity = CardRarity.CR_Legendary; }
             else if (rngVal < prob.m_probM) { rarity = CardRarity.CR_Miracle; }
             else if (rngVal < prob.m_probR) { rarity = CardRarity.CR_Rare; }
+            if (!m_listByRarity.ContainsKey(rarity)) { return null; }
             var listIP = m_listByRarity[rarity];
             var totalProb = m_totalProbability[rarity];
             var rngProb = m_rng.Next(0, totalProb);

@@ -69,7 +69,7 @@ public class JewelryDrawer
             rngVal = m_rng.NextDouble();
             foreach (var bc in bagField.m_specialSetup.m_bonusCard)
             {
-                if (rngVal < bc.Value) { results.Add(bc.Key); }
+                if (rngVal < bc.Value) { results.Add(bc.Key); break; }
                 rngVal -= bc.Value;
             }
         }

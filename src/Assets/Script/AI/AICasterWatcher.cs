@@ -360,7 +360,7 @@ public class AICasterWatcher
             {
                 foreach (Caster caster in team.m_casters)
                 {
-                    if (caster.m_life <= loseTargetLife)
+                    if (!caster.m_dead && caster.m_life <= loseTargetLife)
                     {
                         if (team == this.m_caster.m_team)
                         {

@@ -306,7 +306,10 @@ public class AI_Parameter
                                 break;
                         }
                     }
-                    value /= div;
+                    if (div > 0f)
+                    {
+                        value /= div;
+                    }
                 }
                 else
                 {
@@ -627,7 +630,10 @@ public class AI_Parameter
                     handGainValue++;
                 }
             }
-            libraryGainValue /= library.m_cards.Count;
+            if (library.m_cards.Count > 0)
+            {
+                libraryGainValue /= library.m_cards.Count;
+            }
             handGainValue /= hand.m_cards.Count;
             AICasterWatcher watcher = card.GetCaster().m_aiWatcher;
             float terminalRound = GetLifeCycle(card);

@@ -77,12 +77,18 @@ public abstract class CasterInfo : SilentBehaviour
     {
         if (m_isAlly)
         {
-            s_currentAlly.SetCurrent(false);
+            if (s_currentAlly != null)
+            {
+                s_currentAlly.SetCurrent(false);
+            }
             s_currentAlly = this;
         }
         else
         {
-            s_currentEnemy.SetCurrent(false);
+            if (s_currentEnemy != null)
+            {
+                s_currentEnemy.SetCurrent(false);
+            }
             s_currentEnemy = this;
         }
         SetCurrent(true);

@@ -104,7 +104,15 @@ public class IconAreaController : MonoBehaviour
                 }
             }
             else {
+                Sprite_EffectIcon ico = m_iconDic[changeNode.m_object];
                 m_iconDic.Remove (changeNode.m_object);
+                foreach (var node in nodeList) {
+                    if (node != changeNode && node.m_type == EffectMessageNode.NodeType.EFFECT && node.m_id == changeNode.m_id && !m_iconDic.ContainsKey (node.m_object)) {
+                        m_iconDic.Add (node.m_object, ico);
+                        ChangeTurns (node);
+                        break;
+                    }
+                }
             }
         }
     }

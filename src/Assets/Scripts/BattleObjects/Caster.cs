@@ -244,7 +244,7 @@ public class Caster : BattleObject {
         StatusNode node = null;
         for (int i = 0, cnt = m_statusNodes.Count; i < cnt; ++i) {
             node = m_statusNodes[i];
-            if (node.m_modder == source ||
+            if ((node.m_modder == source && (status == CasterStatus.CS_NONE || (status & node.m_value) != 0)) ||
                 (source == null && (status & node.m_value) != 0)) {
                 BattleEventDesc_StatusChange desc = new BattleEventDesc_StatusChange(null, node.m_modder, node.m_value, node.m_turns, node.m_currentTurns, false);
                 Response response = GetHandler().TriggerEvent(BattleEventType.BE_Caster_PreStatusChange, this, desc);
@@ -386,7 +386,7 @@ public class Caster : BattleObject {
                     }
                 }
                 foreach (StatusNode node in removeList) {
-                    UnmodStatus(node.m_modder, CasterStatus.CS_NONE);
+                    UnmodStatus(node.m_modder, node.m_value);
                 }
                 if (removeList.Count > 0) {
                     _AssignCasterStatus();

@@ -198,7 +198,10 @@ public class MainGameRoot : MonoBehaviour
         }
 
         float baseRatio = 0.5622189f;
-        root.transform.localScale = Utils.ToVector3(2f / 750f);
+        if (root != null)
+        {
+            root.transform.localScale = Utils.ToVector3(2f / 750f);
+        }
 
         if (s_playerData != null)
         {

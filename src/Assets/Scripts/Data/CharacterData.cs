@@ -116,10 +116,11 @@ public class CharacterData
         CharacterField charField = DB_Character.CharacterMap[m_id];
         TalentTree talentTree = charField.m_talentTree;
 
-        Elemental deckElementalCapacity = ConvertTalentToAttribute().GetElementalCapacity();
+        CharacterAttribute attr = ConvertTalentToAttribute();
+        Elemental deckElementalCapacity = attr.GetElementalCapacity();
         Elemental elemCount = Functions.GetElementalCapacity(deckData);
 
-        return elemCount.LessOrEqualThan(deckElementalCapacity);
+        return elemCount.LessOrEqualThan(deckElementalCapacity) && deckData.m_count <= attr.GetCarryLimit();
     }
 
     public bool UpdateDeckValid()

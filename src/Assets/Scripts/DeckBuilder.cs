@@ -302,11 +302,11 @@ public class RelatedSetterAgent
                 if ((field.m_element & CardElement.CE_Dark) != 0) cnt++;
                 if (cnt > 0)
                 {
-                    if ((field.m_element & CardElement.CE_Nature) != 0) AddToElement(CardElement.CE_Nature, field.m_id / cnt);
-                    if ((field.m_element & CardElement.CE_Fire) != 0) AddToElement(CardElement.CE_Fire, field.m_id / cnt);
-                    if ((field.m_element & CardElement.CE_Earth) != 0) AddToElement(CardElement.CE_Earth, field.m_id / cnt);
-                    if ((field.m_element & CardElement.CE_Water) != 0) AddToElement(CardElement.CE_Water, field.m_id / cnt);
-                    if ((field.m_element & CardElement.CE_Dark) != 0) AddToElement(CardElement.CE_Dark, field.m_id / cnt);
+                    if ((field.m_element & CardElement.CE_Nature) != 0) AddToElement(CardElement.CE_Nature, field.m_id);
+                    if ((field.m_element & CardElement.CE_Fire) != 0) AddToElement(CardElement.CE_Fire, field.m_id);
+                    if ((field.m_element & CardElement.CE_Earth) != 0) AddToElement(CardElement.CE_Earth, field.m_id);
+                    if ((field.m_element & CardElement.CE_Water) != 0) AddToElement(CardElement.CE_Water, field.m_id);
+                    if ((field.m_element & CardElement.CE_Dark) != 0) AddToElement(CardElement.CE_Dark, field.m_id);
                 }
             }
             AddToRace(field.m_raceID, field.m_id);
@@ -508,10 +508,20 @@ public class SortedCardInfo
             }
             else if (node.Next != null && node.Next.Value.m_priority > node.Value.m_priority)
             {
-                LinkedListNode<CardInfo> iter = node.Previous;
-                while (iter != null && iter.Value.m_priority < priority)
+                LinkedListNode<CardInfo> iter = node.Next;
+                while (iter != null && iter.Value.m_priority > priority)
                 {
-                    iter = iter.Previous;
+                    iter = iter.Next;
+                }
+
+                m_sortedList.Remove(node);
+                if (iter != null)
+                {
+                    m_sortedList.AddBefore(iter, node);
+                }
+                else
+                {
+                    m_sortedList.AddLast(node);
                 }
             }
         }

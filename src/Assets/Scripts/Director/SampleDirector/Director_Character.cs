@@ -165,7 +165,11 @@ public class Director_Character : Director_Base
                 m_nextStep = nextStep;
                 ProcessMaskToolByGamgeObjects(targetGo, false, 2, 2, "先選擇此角色", MaskToolMain.TextPosition.Up, CallToClick);
             }
+            else
+                nextStep();
         }
+        else
+            nextStep();
     }
 
     private void CallToClick()
@@ -193,7 +197,7 @@ public class Director_Character : Director_Base
             float offset = (index-1) * 444f;
             scroll.localPosition = new Vector3(-offset, 0f, 0f);
             panel.clipOffset = new Vector2(offset, 0f);
-            nextStep();
         }
+        nextStep();
     }
 }

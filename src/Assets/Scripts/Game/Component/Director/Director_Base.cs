@@ -237,6 +237,7 @@ public abstract class Director_Base : MonoBehaviour
                 if (go != null) {
 				    UICamera.Notify(go, "OnClick", null);
                 }
+				NextInstruction();
 
 			}else if(currentIns is WaitForSecondsInstruction){
 				WaitForSecondsInstruction waitIns = (WaitForSecondsInstruction)currentIns;

@@ -137,6 +137,8 @@ public class DeckData
 			}
 		}
 
+		intersection._RecomputeCount ();
+
 		return intersection;
 	}
 

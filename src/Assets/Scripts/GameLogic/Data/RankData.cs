@@ -84,6 +84,8 @@ public class ChapterData
 	{
 		m_campaignData = campaignData;
 		m_previousChapterData = previousChapter;
+		m_randomGroupSum = null;
+		m_randomGroupList = null;
 
 		foreach (var stageData in m_stageList) {
 			stageData.BuildRelation(this);

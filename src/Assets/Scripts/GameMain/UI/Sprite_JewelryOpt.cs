@@ -390,7 +390,15 @@ public class Sprite_JewelryOpt : MonoBehaviour
 
             if (DB_Jewelry.JewelryMap.ContainsKey(id))
             {
-                for (int count = 0; count < kv.Value; count++)
+                int first = 0;
+                if (keepMainJewelry && m_mainJewelry != null && m_mainJewelry.m_source != null &&
+                    JewelryData.GetKeyFromIDLevel(m_mainJewelry.m_source.m_field.m_id, m_mainJewelry.m_source.m_level) == id_level)
+                {
+                    AddToMultiMap(id_level, m_mainJewelry.m_source);
+                    first = 1;
+                }
+
+                for (int count = first; count < kv.Value; count++)
                 {
                     JewelryField jf = DB_Jewelry.JewelryMap[id];
                     GameObject go = UITools.AddGameObject(m_jewelryTemplate, m_grid.transform);
@@ -1492,11 +1500,12 @@ public class Sprite_JewelryOpt : MonoBehaviour
         }
     }
 
-    private IEnumerator WaitSecondsAndUpdate(Sprite_Jewelry oldOne, Sprite_Jewelry newOne, JewelryField field, short level)
+    private IEnumerator WaitSecondsAndUpdate(Sprite_Jewelry oldOne, Sprite_Jewelry newOne, JewelryField field, short level, VoidDelegate after = null)
     {
         yield return new WaitForSeconds(2);
         oldOne.SetInfo(field, level);
         newOne.SetInfo(oldOne);
+        if (after != null) after();
     }
 
     public void Combine_OnUpgradeConfirm(bool value)
@@ -1558,7 +1567,21 @@ public class Sprite_JewelryOpt : MonoBehaviour
                     Sprite_Jewelry old_jewelry = m_mainJewelry.m_source;
 
                     // Delay for 2 seconds, because the tween animation takes 2 seconds.
-                    StartCoroutine(WaitSecondsAndUpdate(old_jewelry, m_mainJewelry, jf, newLevel));
+                    StartCoroutine(WaitSecondsAndUpdate(old_jewelry, m_mainJewelry, jf, newLevel, delegate
+                    {
+                        if (jf.m_levelable)
+                        {
+                            Combine_EnterLevelingMode();
+                        }
+                        else if (jf.m_upgradeable)
+                        {
+                            Combine_EnterUpgradingMode(old_jewelry);
+                        }
+                        else
+                        {
+                            Combine_EnterNothingMode();
+                        }
+                    }));
 
                     if (RemoveFromMultiMap(base_key, old_jewelry))
                     {
@@ -1587,19 +1610,6 @@ public class Sprite_JewelryOpt : MonoBehaviour
                     }
 
                     m_grid.Reposition();
-
-                    if (jf.m_levelable)
-                    {
-                        Combine_EnterLevelingMode();
-                    }
-                    else if (jf.m_upgradeable)
-                    {
-                        Combine_EnterUpgradingMode(old_jewelry);
-                    }
-                    else
-                    {
-                        Combine_EnterNothingMode();
-                    }
 
                     InvalidatePassiveInfo();
                 }

@@ -7,7 +7,7 @@ public class SharedPassive : CasterPassive
 {
     private BattleHandler m_handler;
     private BattleController m_controller;
-    private Definition m_definition;
+    private Definition m_definition = new Definition();
     
     public override void Setup(Caster target, float multiplier, int param01, int param02)
     {

@@ -546,6 +546,11 @@ public class DirectorRoot : MonoBehaviour
     void OnDestroy()
     {
         s_blocking = 0;
+
+        if (m_playerData != null)
+        {
+            m_playerData.m_evt_CurrencyChanged -= Register_Draw_OnCurrecnyChanged;
+        }
     }
 
     void Trigger<T>() where T : Component

@@ -450,6 +450,10 @@ public class Sprite_TradingRoom : MonoBehaviour
                 MainGameRoot.ShowServerError(null);
             }
         }
+        else
+        {
+            transform.Find("MainFrame/Confirm").GetComponent<UIEventListener>().onClick += SetupSellMode_Selling_WaitingForCancel;
+        }
     }
 
     private void SetupSellMode_Cooldown()

@@ -324,14 +324,14 @@ public class Dialog_Base : SilentBehaviour
                     SetupHoleInstruction(holeIns);
                     if (holeIns.m_waiting)
                     {
-                        if (holeIns.m_selection2 != null)
+                        if (holeIns.m_second || holeIns.m_selection2 != null)
                             m_maskTool.SetupHoleWaiting(holeIns.m_position, holeIns.m_width, holeIns.m_height, true, holeIns.m_position2, holeIns.m_width2, holeIns.m_height2, holeIns.m_text, holeIns.m_textPos, NextInstruction);
                         else
                             m_maskTool.SetupHoleWaiting(holeIns.m_position, holeIns.m_width, holeIns.m_height, holeIns.m_text, holeIns.m_textPos, NextInstruction);
                     }
                     else
                     {
-                        if (holeIns.m_selection2 != null)
+                        if (holeIns.m_second || holeIns.m_selection2 != null)
                             m_maskTool.SetupHole(holeIns.m_position, holeIns.m_width, holeIns.m_height, true, holeIns.m_position2, holeIns.m_width2, holeIns.m_height2, holeIns.m_text, holeIns.m_textPos, NextInstruction);
                         else
                             m_maskTool.SetupHole(holeIns.m_position, holeIns.m_width, holeIns.m_height, holeIns.m_text, holeIns.m_textPos, NextInstruction);

@@ -442,7 +442,7 @@ public class Tutorial_Base : SilentBehaviour {
 
 				if(holeIns.m_waiting)
 				{
-					if(holeIns.m_selection2 != null)
+					if(holeIns.m_second || holeIns.m_selection2 != null)
 					{
 						m_maskTool.SetupHoleWaiting(holeIns.m_position, holeIns.m_width, holeIns.m_height,
 						                            true, holeIns.m_position2, holeIns.m_width2, holeIns.m_height2,
@@ -458,7 +458,7 @@ public class Tutorial_Base : SilentBehaviour {
 				}
 				else
 				{
-					if(holeIns.m_selection2 != null)
+					if(holeIns.m_second || holeIns.m_selection2 != null)
 					{
 						m_maskTool.SetupHole(holeIns.m_position, holeIns.m_width, holeIns.m_height,
 						                     true, holeIns.m_position2, holeIns.m_width2, holeIns.m_height2,
@@ -490,6 +490,8 @@ public class Tutorial_Base : SilentBehaviour {
 				{
 					UICamera.Notify(go, "OnClick", null);
 				}
+				// Not waiting
+				NextInstruction();
 			}
 			else if(inst is WaitForSecondsInstruction)
 			{

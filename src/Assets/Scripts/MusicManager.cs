@@ -199,6 +199,7 @@ public class MusicManager : MonoBehaviour
         if(m_audioClipQueue.Count > 0)
         {
             AudioClipPack acPack = m_audioClipQueue.Dequeue();
+            m_fading        = false;
             PlayByAudioClip(acPack.m_audioClip, acPack.m_fadeTime);
         }
         else

@@ -362,31 +362,41 @@ public class Sprite_CardBook : MonoBehaviour
             int temp;
 
             temp = beginIndex - number * number;
-            if (m_previousPage != null)
+            if (temp > -1)
             {
-                if (temp > -1)
+                if (m_previousPage != null)
                 {
                     m_previousPage.SetInfo(this, temp);
                 }
                 else
                 {
-                    UITools.RemoveGameObject(m_previousPage.gameObject);
+                    SetPrevious(CreatePage(temp));
                 }
+            }
+            else if (m_previousPage != null)
+            {
+                UITools.RemoveGameObject(m_previousPage.gameObject);
+                m_previousPage = null;
             }
 
             m_currentPage.SetInfo(this, beginIndex);
 
             temp = beginIndex + number * number;
-            if (m_nextPage != null)
+            if (temp < m_cardList.Count)
             {
-                if (temp < m_cardList.Count)
+                if (m_nextPage != null)
                 {
                     m_nextPage.SetInfo(this, temp);
                 }
                 else
                 {
-                    UITools.RemoveGameObject(m_nextPage.gameObject);
+                    SetNext(CreatePage(temp));
                 }
+            }
+            else if (m_nextPage != null)
+            {
+                UITools.RemoveGameObject(m_nextPage.gameObject);
+                m_nextPage = null;
             }
         }
     }

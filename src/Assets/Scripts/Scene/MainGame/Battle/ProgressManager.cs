@@ -473,7 +473,7 @@ public class ProgressManager : SilentBehaviour
 	public void HidePermanentMessage(string text)
 	{
 		m_message.Find("Label").GetComponent<UILabel>().text = text;
-		UITools.ActiveAndPlayAllTweener(m_message.gameObject);
+		UITools.PlayAllTweener(m_message.gameObject, false, this, "FinishPlaying", true);
 	}
 
 	void OnEndBattle( Team winnerTeam )

@@ -13,6 +13,7 @@ public class BattleCardViewer : MonoBehaviour {
         public Transform m_oldParent;
     }
     private Dictionary<GameObject, Pack> m_cardPacksMap = new Dictionary<GameObject, Pack>();
+    private List<Pack> m_shownPacks = new List<Pack>();
 
     private float m_widthLimit = 1200;
     private float m_heightLimit = 400;
@@ -67,6 +68,7 @@ public class BattleCardViewer : MonoBehaviour {
     void OnObjectToTarget(GameObject go) {
         if (m_cardPacksMap.ContainsKey(go)) {
             Pack oldPack = m_cardPacksMap[go];
+            m_shownPacks.Add(oldPack);
             m_cardPacksMap.Remove(go);
             if (m_cardPacksMap.Count == 0) {
                 StartCoroutine(WaitAndEnd());
@@ -76,6 +78,10 @@ public class BattleCardViewer : MonoBehaviour {
 
     System.Collections.IEnumerator WaitAndEnd() {
         yield return new WaitForSeconds(1);
+        foreach (Pack pack in m_shownPacks) {
+            pack.m_cardScript.transform.SetParent(pack.m_oldParent, true);
+        }
+        m_shownPacks.Clear();
         if (m_onFinish != null) {
             m_onFinish();
             m_onFinish = null;

@@ -17,6 +17,17 @@ public class SoundPlayer : MonoBehaviour
 
     public bool         m_fadeInHead    = false;
     public float        m_fadeTime      = 0f;
+
+    private int         m_loopHandle    = -1;
+
+    void OnDestroy()
+    {
+        if(m_loopHandle >= 0 && SoundManager.s_this != null)
+        {
+            SoundManager.StopLoopByHandle(m_loopHandle);
+            m_loopHandle = -1;
+        }
+    }
     
     void OnClick()
     {
@@ -31,7 +42,11 @@ public class SoundPlayer : MonoBehaviour
             {
                 if(m_loop)
                 {
-                    SoundManager.PlayLoop(m_audioClip);
+                    if(m_loopHandle >= 0)
+                    {
+                        SoundManager.StopLoopByHandle(m_loopHandle);
+                    }
+                    m_loopHandle = SoundManager.PlayLoop(m_audioClip);
                 }
                 else
                 {

@@ -76,6 +76,7 @@ public class Sprite_UIController : MonoBehaviour {
 
     #region Exclamations
     void OnEnable() {
+        OnLevelChanged(MainGameRoot.s_playerData.Level);
         HandleLevelLock();
         HandleNewMail();
         HandleFriendRequest();

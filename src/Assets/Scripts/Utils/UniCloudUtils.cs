@@ -168,6 +168,9 @@ public class UniCloudUtils
 				}
 			}
 		} catch (System.Exception) {
+			if (pack.needResponse && result == null) {
+				pack.notify(null, pack.param);
+			}
 		}
 	}
 
@@ -175,7 +178,6 @@ public class UniCloudUtils
 	{
 		RequestUnicloudPack pack = new RequestUnicloudPack (url, param, needResponse, notify);
 		Debug.Log ("ToSendUnicloud " + JsonConvert.SerializeObject (param));
-		MainGameRoot mgr = GameObject.Find ("MainGameRoot").GetComponentInChildren<MainGameRoot> ();
 		Thread th = new Thread (new ParameterizedThreadStart (ResponseThread)){IsBackground = true};
 		th.Start (pack);
 	}

@@ -366,7 +366,7 @@ public class BattleHandler
         Response response = Response.R_OK;
 
         // While recovering, the resurrection asked of the player (for his team's casters, as ProgressManager.OnBringAlive asks)
-        // is answered from the steps
+        // is answered from the steps while they last
         if (m_recovering && type == BattleEventType.BE_Caster_PreBringAlive && invoker is Caster && ((Caster)invoker).m_team.m_teamID == TeamID.TID_PLAYER)
         {
             if (m_recoverIndex < m_recoverSteps.Count && m_recoverSteps[m_recoverIndex] == STEP_BRING_ALIVE)
@@ -374,7 +374,9 @@ public class BattleHandler
                 m_recoverIndex++;
                 return Response.R_CONFIRMED;
             }
-            return Response.R_OK;
+            if (m_recoverIndex < m_recoverSteps.Count)
+                return Response.R_OK;
+            FinishRecovering();
         }
 
         BattleEvent.EventTypeMask mask = EventTypeMask;

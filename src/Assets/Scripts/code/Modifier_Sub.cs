@@ -17,7 +17,7 @@ public class Modifier_Sub : Modifier
 
     protected override float ModifyNumberImpl(float origNumber, float currNumber)
     {
-        return currNumber - m_subNumber;
+        return System.Math.Max(currNumber - m_subNumber, m_minimum);
     }
 
     public float SubNumber

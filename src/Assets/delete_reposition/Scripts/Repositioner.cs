@@ -25,6 +25,11 @@ public class Repositioner : MonoBehaviour
         int row             = 0;
         int prevLooseLimit  = 0;
         int looseLimit      = 0;
+        if(count == 0)
+        {
+            End();
+            return;
+        }
         while(count > looseLimit)
         {
             row += 1;
@@ -58,6 +63,11 @@ public class Repositioner : MonoBehaviour
                 child.localPosition = position;
                 child.localScale    = Vector3.zero;
             }
+        }
+
+        if(m_running == 0)
+        {
+            End();
         }
     }
 

@@ -66,8 +66,10 @@ public class IceBlock : Enchantment {
 		base.OnChangeCaster ();
 
 		// 重新注册事件保证发送源被修改过来
+		int defenseTimes = m_defenseTimes;
 		EffectOffImpl();
 		EffectOnImpl();
+		m_defenseTimes = defenseTimes;
 	}
 	
 	protected override void DeadImpl ()

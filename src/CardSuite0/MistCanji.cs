@@ -40,7 +40,7 @@ public class MistCanji : Creature
 		EventHandler func = new EventHandler(CheckGroundElement);
 		GetHandler().RegisterEvent(BattleEventType.BE_AfterChangePlace, this, func);
 		Caster caster = GetCaster();
-		m_modifierAbsorb = new Modifier_Join(ModifierType.MT_Card_CalcAbility, this);
+		m_modifierAbsorb = new Modifier_Join(ModifierType.MT_Card_CalcAbility, this, CardAbility.CA_Absorb);
 		m_modifierAbsorb.m_checkDelegate = new ModifierCheck(CheckEarth);
 		m_modifierAbsorb.SetTarget(this);
 		CheckGroundPartner();
@@ -118,6 +118,7 @@ public class MistCanji : Creature
 						CheckElements(card, 1);
 					else if (orig && !final)
 						CheckElements(card, -1);
+					CalcAbility();
 				}
 			}
 		}

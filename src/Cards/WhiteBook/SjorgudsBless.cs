@@ -50,7 +50,7 @@ public class SjorgudsBless : Sorcery
             }
         }
         float selfGain = totalDeath > 0 ? castingCost : 0f;
-        float enemyGain = totalDeath < 0 ? -castingCost : 0f;
+        float enemyGain = totalDeath < 0 ? castingCost : 0f;
         gainValue += selfGain + selfHarm;
         otherCost += enemyGain + enemyHarm;
         return 0;

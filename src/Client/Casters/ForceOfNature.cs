@@ -43,7 +43,9 @@ public class ForceOfNature : Enchantment {
                     libNAttackCardCounter++;
                 }
             }
-            libNAttackCard /= libNAttackCardCounter;
+            if (libNAttackCardCounter > 0.0f) {
+                libNAttackCard /= libNAttackCardCounter;
+            }
             gainInc2 += gainInc;
             gainInc2 += cycle * watcher.m_castTimesPR * creaturePR2 * libNAttackCard;
         }

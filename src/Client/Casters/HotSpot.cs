@@ -15,7 +15,9 @@ public class HotSpot : Enchantment {
             }
         }
         totalAttack *= 0.3f;
-        totalAttack /= fireCardAmount;
+        if (fireCardAmount > 0) {
+            totalAttack /= fireCardAmount;
+        }
         float fireCardPR = fireCardAmount / caster.m_aiWatcher.m_totalCardAmount;
         float gainInc = fireCardPR * caster.m_aiWatcher.m_castTimesPR * cycle * totalAttack;
         gainInc = AI_Parameter.GetInstance ().ManaLifeTransfer (gainInc, caster.m_aiWatcher.m_manaLifeTransferRate, true);

@@ -49,6 +49,7 @@ public class SocialBindingTools
 				{
 					m_notify(type, profileId);
 				}
+				CleanUp();
 			}
 			else
 			{

@@ -78,7 +78,7 @@ public static class UniCloudTools
 	{
         if (s_utils == null || !s_utils.HasSet) return;
 
-		if(pause)
+		if(!pause)
 		{
             s_utils.PlayerTrackDispatch(UniCloudType.signin, "signin_time", s_utils.GetTimestamp());
 		}

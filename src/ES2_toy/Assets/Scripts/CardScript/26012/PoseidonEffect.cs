@@ -42,7 +42,10 @@ public class PoseidonEffect : Effect
                     m_modPriority.SetTarget(hand);
                     if (caster.m_team != m_prayer.m_team)
                     {
-                        m_modCostValue = new Modifier_Add(ModifierType.MT_Card_CalcCycleCostValue, this, 100);
+                        if (m_modCostValue == null)
+                        {
+                            m_modCostValue = new Modifier_Add(ModifierType.MT_Card_CalcCycleCostValue, this, 100);
+                        }
                         m_modCostValue.SetTarget(hand);
                     }
                 }
@@ -68,6 +71,7 @@ public class PoseidonEffect : Effect
             {
                 GetHandler().UnregisterEvent(BattleEventType.BE_AfterChangePlace, this);
                 m_modifier = null;
+                m_modCostValue = null;
             }
         }
 

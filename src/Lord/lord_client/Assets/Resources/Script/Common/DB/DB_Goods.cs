@@ -400,11 +400,15 @@ public class DB_Goods
 
         // 反序列化物件
         GoodsLists datalist = Newtonsoft.Json.JsonConvert.DeserializeObject<GoodsLists>(jsonText);
+        if (datalist == null)
+        {
+            return;
+        }
 
-        DB_Goods.s_goodsListStone = datalist.m_stone;
-        DB_Goods.s_goodsListGeneral = datalist.m_general;
-        DB_Goods.s_goodsListHonor = datalist.m_honor;
-        DB_Goods.s_goodsListActivity = datalist.m_activity;
+        DB_Goods.s_goodsListStone = datalist.m_stone ?? DB_Goods.s_goodsListStone;
+        DB_Goods.s_goodsListGeneral = datalist.m_general ?? DB_Goods.s_goodsListGeneral;
+        DB_Goods.s_goodsListHonor = datalist.m_honor ?? DB_Goods.s_goodsListHonor;
+        DB_Goods.s_goodsListActivity = datalist.m_activity ?? DB_Goods.s_goodsListActivity;
     }
 
     /// <summary>

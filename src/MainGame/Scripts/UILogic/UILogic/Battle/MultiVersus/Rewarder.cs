@@ -333,6 +333,7 @@ public class Rewarder : MonoBehaviour
 			
 			BattleReward firstReward = MainGameRoot.s_generalRewardData.m_firstReward;
 			
+			if( firstReward.m_cardList != null )
 			foreach( int cid in firstReward.m_cardList )
 			{
 				m_firstRewardList.Add( new Attachment()
@@ -342,6 +343,7 @@ public class Rewarder : MonoBehaviour
 				} );
 			}
 			
+			if( firstReward.m_jewelryList != null )
 			foreach( int jidKey in firstReward.m_jewelryList )
 			{
 				m_firstRewardList.Add( new Attachment()

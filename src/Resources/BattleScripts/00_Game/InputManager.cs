@@ -265,6 +265,9 @@ public class InputManager : SilentBehaviour
     {
         m_maskTweener.gameObject.SetActive(true);
         m_maskTweener.PlayForward();
+
+        m_frameTweener.gameObject.SetActive(true);
+        m_frameTweener.PlayForward();
     }
 
     public void HideMask()

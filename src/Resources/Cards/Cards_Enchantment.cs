@@ -400,7 +400,7 @@ public class CursedDish : Enchantment
         if (value > 0)
             gainValue += value;
         else
-            otherCost += value;
+            otherCost -= value;
         return Macro.FUNCTION_EXECUTE_OK;
     }
 
@@ -716,7 +716,7 @@ public class Mirage : Enchantment
                             (oppCard.CalcAbility() & CardAbility.CA_Unblockable) == 0)
                         {
                             maxLife -= oppCard.CalcAttack();
-                            grantValue = ai.GetBasicCastSpend(oppCard.GetProperty());
+                            grantValue += ai.GetBasicCastSpend(oppCard.GetProperty());
                             if (maxLife <= 0)
                             {
                                 break;

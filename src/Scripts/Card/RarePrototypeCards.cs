@@ -216,8 +216,8 @@ public class StickyTrap : Trap
             m_modCastGainValue.m_checkDelegate = CheckCast;
             m_modCastGainValue.SetTarget(caster.m_hand);
 
-            m_modCycleGainValue = new Modifier_Add(ModifierType.MT_Card_CalcCastGainValue, this, value);
-            m_modCycleGainValue.m_checkDelegate = CheckCast;
+            m_modCycleGainValue = new Modifier_Add(ModifierType.MT_Card_CalcCycleGainValue, this, value);
+            m_modCycleGainValue.m_checkDelegate = CheckCycle;
             m_modCycleGainValue.SetTarget(caster.m_hand);
         }
     }

@@ -79,6 +79,7 @@ public class Sprite_Goods : MonoBehaviour
     {
         m_gData = null;
         m_mData = data;
+        m_type = GoodsType.Money;
         m_currencyType = string.Copy(currencyType);
         UILabel label = transform.Find("Button/Label").GetComponent<UILabel>();
         label.text = data.m_finalPrice.ToString();

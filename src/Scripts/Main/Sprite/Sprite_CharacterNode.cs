@@ -70,7 +70,7 @@ public class Sprite_CharacterNode : MonoBehaviour
         {
             Transform tr = transform.Find("Time");
             tr.gameObject.SetActive(true);
-            TimeSpan ts = DateTime.UtcNow - m_packData.m_lastTimeRegen;
+            TimeSpan ts = DateTime.UtcNow - lastTime;
             if (ts.TotalDays >= 1.0)
             {
                 tr.GetComponent<UILabel>().text = "最後上線 " + Utils.FloorToInt((float)ts.TotalDays) + "日前";

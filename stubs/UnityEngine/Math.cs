@@ -230,6 +230,7 @@ namespace UnityEngine
 		}
 
 		public Vector3 MultiplyVector(Vector3 v) { return new Vector3(m00 * v.x + m01 * v.y + m02 * v.z, m10 * v.x + m11 * v.y + m12 * v.z, m20 * v.x + m21 * v.y + m22 * v.z); }
+		public Vector3 MultiplyPoint3x4(Vector3 p) { return MultiplyVector(p) + new Vector3(m03, m13, m23); }
 
 		internal Matrix4x4 inverse { get { return Inverse(this); } }
 		static Matrix4x4 Inverse(Matrix4x4 m)

@@ -111,7 +111,7 @@ public class UIParticle : MonoBehaviour
         if (prefab != null && prefab.GetComponent<UIParticle>() != null)
         {
             var insideOffset = new Vector3(0, 0, -300);
-            var destination = from.worldToLocalMatrix.MultiplyVector(to.position);
+            var destination = from.worldToLocalMatrix.MultiplyPoint3x4(to.position);
 
             GameObject child = prefab.AddGameObject(from, insideOffset);
 

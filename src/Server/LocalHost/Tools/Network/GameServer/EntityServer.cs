@@ -79,6 +79,12 @@ public class EntityServer : BasicServer
     /// <returns>類型T的封包對象。</returns>
     T PrepareRequest<T>(BasePackage send) where T : BasePackage
     {
+        if( m_locking )
+        {
+            SetMessage(type: ServerReturnType.SRT_OtherRequesting);
+            return null;
+        }
+
 		if( m_forUnity )
 			MainGameRoot.LockUserControl();
 

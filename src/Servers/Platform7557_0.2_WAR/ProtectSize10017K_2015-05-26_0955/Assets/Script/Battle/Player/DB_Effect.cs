@@ -21,7 +21,8 @@ public class DB_Effect
 
     public static void InitializeDB(string path, InitType type = InitType.Card)
     {
-        UninitializeDB();
+        if (type == InitType.Card)
+            UninitializeDB();
 
         if (File.Exists(path))
         {

@@ -22,7 +22,8 @@ public class AssetBundleLoader
 		{
 			yield return www;
 
-			error = string.Format("message={0},bundle_name={1}", www.error, bundleName);
+			if(!string.IsNullOrEmpty(www.error))
+				error = string.Format("message={0},bundle_name={1}", www.error, bundleName);
 			bundle = www.assetBundle;
 		}
 

@@ -88,6 +88,18 @@ public class CardRuleTests
     }
 
     [Fact]
+    public void MistCanjiGainsAbsorbWhenAnEarthCardEntersItsGround()
+    {
+        NewBattle();
+        MistCanji canji = Put<MistCanji>(s_me, element: CardElement.CE_Water);
+        Put<Hound>(s_me, element: CardElement.CE_Earth);
+
+        s_me.DamageLifeBy(s_foe, 100);
+        Assert.Equal(4950f, s_me.m_life);
+        Assert.Equal(250f, canji.GetCurrentLife());
+    }
+
+    [Fact]
     public void BlockTakesTheCreaturesAttackUnlessUnblockable()
     {
         NewBattle();
@@ -200,6 +212,64 @@ public class CardRuleTests
         Assert.Equal(attack, hound.CalcAttack());
         mod.SetTarget(hound);
         Assert.Equal(attack + 30, hound.CalcAttack());
+    }
+
+    [Fact]
+    public void SubModifierStopsAtItsMinimumBeforeLaterModifiers()
+    {
+        NewBattle();
+        Hound hound = Put<Hound>(s_me);
+        StoneWall wall = Put<StoneWall>(s_me);
+        float cost = hound.CalcCost();
+
+        // the card's own Sub stops at 0, then the caster's Add counts from there
+        var sub = new Modifier_Sub(ModifierType.MT_Card_CalcCost, wall, cost + 50);
+        sub.SetTarget(hound);
+        var add = new Modifier_Add(ModifierType.MT_Card_CalcCost, wall, 30);
+        add.SetTarget(s_me);
+        Assert.Equal(30f, hound.CalcCost());
+
+        sub.Dispose();
+        add.Dispose();
+        Assert.Equal(cost, hound.CalcCost());
+    }
+
+    [Fact]
+    public void IceBlockKeepsItsUsedChargesOnAnotherCastersGround()
+    {
+        NewBattle();
+        IceBlock block = Put<IceBlock>(s_me);
+        Put<Hound>(s_foe).Attack();
+        Assert.Equal(5000f, s_me.m_life);
+        Assert.Equal(2, block.DefenseTimes);
+
+        block.PlaceTo(s_foe.m_ground);
+        Assert.Equal(2, block.DefenseTimes);
+    }
+
+    [Fact]
+    public void PlaneWalkerCountsAHumanCardOnceFromGroundToNether()
+    {
+        NewBattle();
+        PlaneWalker walker = Put<PlaneWalker>(s_me);
+        walker.GetProperty().m_cost = 1000;
+        Sneaky sneaky = Put<Sneaky>(s_me);
+        float cost = walker.GetCost();
+
+        sneaky.ToNetherDirectly(s_foe);
+        Assert.Equal(cost, walker.GetCost());
+    }
+
+    [Fact]
+    public void SharedPassiveActivates()
+    {
+        NewBattle();
+        DB_Passive.InitializeDB();
+        CasterPassive shared = DB_Passive.GetPassiveByID(58);
+        shared.Setup(s_me, 1f, 0, 0);
+        shared.Activate();
+        Assert.True(shared.m_activated);
+        Assert.Equal(50f, (float)shared.GetInsteadUnits()[0]);
     }
 
     [Fact]

@@ -113,6 +113,30 @@ public class JobTests : IDisposable
         PlayUntil(first, 14);
         Assert.Contains(BattleHandler.STEP_BRING_ALIVE, first.m_steps);
         Replay(first, team, first.m_steps);
+
+        // 存檔時正問著玩家要不要復活 (步驟停在他回答之前): 重播完時再問他一次, 他答「是」便復活, 之後與沒中斷的戰鬥相同
+        int prompt = first.m_steps.IndexOf(BattleHandler.STEP_BRING_ALIVE);
+        var resumed = new BattleHandler(false, false);
+        Assert.True(resumed.InitializeBattle(team));
+        int asked = 0;
+        resumed.RegisterEvent(BattleEventType.BE_Caster_PreBringAlive, resumed.m_battle, delegate(BattleObject invoker, BattleEventDesc desc, object data)
+        {
+            if (((Caster)invoker).m_team.m_teamID == TeamID.TID_PLAYER) asked++;
+            return AnswerYesForThePlayer(invoker, desc, data);
+        });
+        int recovered = -1;
+        resumed.RegisterBattleFinishRecoveringHandler(delegate(int index) { recovered = index; resumed.EventTypeMask = BattleEvent.EventTypeMask.All; });
+        resumed.EventTypeMask = BattleEvent.EventTypeMask.Normal;
+        resumed.RecoverBattle(first.m_steps.GetRange(0, prompt));
+        for (int i = 0; i < 200000 && recovered < 0; ++i)
+            resumed.Update();
+        Assert.Equal(prompt, recovered);
+        Assert.Equal(1, asked);
+        Assert.Equal(1, resumed.m_recurrectCount);
+        Assert.False(resumed.m_battleController.GetMainPlayer().m_dead);
+        PlayUntil(resumed, 14 - prompt);
+        Assert.Equal(first.m_steps, resumed.m_steps);
+        Assert.Equal(first.m_battleState, resumed.m_battleState);
     }
 
     static Response AnswerYesForThePlayer(BattleObject invoker, BattleEventDesc desc, object data)

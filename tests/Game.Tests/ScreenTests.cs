@@ -184,6 +184,14 @@ public class ScreenTests
             over.AddID(cardID);
         Assert.False(character.CheckDeckValid(over));
 
+        // 無屬性的牌不佔元素容量, 但張數仍不能超過攜帶上限
+        DeckData heavy = initDeck.Clone();
+        int neutral = DB_Card.GetCardList().Find(pf => pf.m_element == CardElement.CE_None).m_id;
+        while (heavy.m_count <= attr.GetCarryLimit())
+            heavy.AddID(neutral);
+        Assert.True(Functions.GetElementalCapacity(heavy).LessOrEqualThan(attr.GetElementalCapacity()));
+        Assert.False(character.CheckDeckValid(heavy));
+
         character.Deck = over;
         character.ResetAll();
         Assert.True(character.m_invalidDeck);
@@ -304,6 +312,19 @@ public class ScreenTests
         manager.PlayByIndex(1);
         for (int i = 0; i < 30; i++) PlayerLoopHost.RunFrame(0.2f);
         Assert.False(manager.m_currSrc.isPlaying || manager.m_prevSrc.isPlaying);
+
+        // 淡入時排了下一首又關掉音樂: 重新打開後, 新選的曲子照樣淡入播放
+        MainGameRoot.s_playerSettings.Music = true;
+        manager.PlayByIndex(0);
+        PlayerLoopHost.RunFrame(0.2f);
+        manager.PlayByIndex(1);
+        MainGameRoot.s_playerSettings.Music = false;
+        for (int i = 0; i < 30; i++) PlayerLoopHost.RunFrame(0.2f);
+        MainGameRoot.s_playerSettings.Music = true;
+        manager.PlayByIndex(0);
+        for (int i = 0; i < 30; i++) PlayerLoopHost.RunFrame(0.2f);
+        Assert.Equal("Title", manager.m_currSrc.clip.name);
+        Assert.True(manager.m_currSrc.isPlaying);
 
         Assert.True(SoundPlayer.PlayFromResources("FX/Logo").isPlaying);
     }

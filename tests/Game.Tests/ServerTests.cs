@@ -297,6 +297,21 @@ public class ServerTests : IClassFixture<GameServerFixture>
         Assert.NotEmpty(cards);
         Assert.All(cards, id => Assert.True(Reload(player).CardCollection.GetCount(id) > 0));
 
+        // 卡包的特別設定只留一張常規卡, 而第一張必定擲出稀有以上: 抽到沒有牌的稀有度時整包不抽, 也不收費
+        BagField fire = DB_Bag.BagMap[BagType.BT_Custom_09];
+        BagField.SpecialSetup shipped = fire.m_specialSetup;
+        int common = DB_Card.GetCardList().First(pf => pf.m_probability > 0 && pf.m_rarity == CardRarity.CR_Common && (pf.m_element & shipped.m_mask) != 0).m_id;
+        fire.m_specialSetup = new BagField.SpecialSetup { m_mask = shipped.m_mask, m_beginID = common, m_endID = common };
+        try
+        {
+            PlayerData local = new DataExaminer().RequestNewPlayerData(FirstCharacter, "空抽", 1, false);
+            local.CurrencyOwned = fire.m_cost;
+            BagField drawn = null;
+            Assert.Null(new DataExaminer().DrawCard(local, BagType.BT_Custom_09, ref drawn));
+            Assert.Equal(fire.m_cost, local.CurrencyOwned);
+        }
+        finally { fire.m_specialSetup = shipped; }
+
         KeyValuePair<BagType, JewelryBagField> jewelryBag = DB_Bag.JewelryBagMap.First(b => b.Value.Available(DateTime.UtcNow));
         m_server.GiveExp(player.PlayerGuid, 10000000);
         m_server.GiveMoney(player.PlayerGuid, (int)jewelryBag.Value.m_cost.m_gold);
@@ -304,6 +319,20 @@ public class ServerTests : IClassFixture<GameServerFixture>
         List<int> jewelry = m_server.DrawJewelry(player.PlayerGuid, jewelryBag.Key);
         Assert.NotEmpty(jewelry);
         Assert.True(Reload(player).JewelryCollection.HasJewelry(jewelry[0]));
+    }
+
+    [Fact]
+    public void JewelryBagGivesOnlyTheBonusItsRollHits()
+    {
+        // 珠寶包的特別設定有兩個加贈 (二級, 珠寶池只出一級): 只加贈擲中的第一個, 其餘由珠寶池補滿
+        short[] ids = DB_Jewelry.JewelryMap.Keys.Take(2).ToArray();
+        int hit = JewelryData.GetKeyFromIDLevel(ids[0], 2);
+        int next = JewelryData.GetKeyFromIDLevel(ids[1], 2);
+        JewelryBagField bag = new JewelryBagField { m_specialSetup = new JewelryBagField.SpecialSetup { m_bonusCard = { { hit, 1f }, { next, 1f } } } };
+        List<int> jewelry = bag.Draw(DateTime.UtcNow);
+        Assert.Equal(bag.GetCount(), jewelry.Count);
+        Assert.Equal(hit, jewelry[0]);
+        Assert.DoesNotContain(next, jewelry);
     }
 
     [Fact]

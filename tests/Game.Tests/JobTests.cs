@@ -5,7 +5,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
-// 玩家工作 (gaps/flow.md §2) 中尚無測試的部分: 經由畫面所呼叫的遊戲程式來跑, 如程式自己接上它們的方式。
+// 玩家工作中尚無測試的部分: 經由畫面所呼叫的遊戲程式來跑, 如程式自己接上它們的方式。
 // 預製物不在專案裡: 畫面只需走訪的節點由測試照 transform.Find 的路徑搭出 (ScreenTests.Node);
 // 只在對話框 (MessageDialog) 的回答或狀態機的下一步才會呼叫到的私有方法, 以反射照那個回答呼叫。
 public class JobTests : IDisposable
@@ -68,7 +68,7 @@ public class JobTests : IDisposable
         }
     }
 
-    // 接續中斷的戰鬥 (job 4): BattleRoot 定時把步驟存到 Temp/BattleSteps.hbt; 重開遊戲時 Sprite_Init.EnterGame 讀回,
+    // 接續中斷的戰鬥: BattleRoot 定時把步驟存到 Temp/BattleSteps.hbt; 重開遊戲時 Sprite_Init.EnterGame 讀回,
     // 玩家答「是」(OnConfirmBattleRecover) 後進 Battle 場景, BattleRoot 以 RecoverBattle 重播到同一個局面; 戰鬥結束後清掉檔案
     [Fact]
     public void AnInterruptedBattleResumesFromItsSavedStepsFile()
@@ -193,7 +193,7 @@ public class JobTests : IDisposable
         return script;
     }
 
-    // 活動跑馬燈 (job 5): Sprite_Init.Announce 只顯示現在有效的 Flash 活動; 勾「今日不再顯示」後, 到隔天前啟動都直接進主畫面
+    // 活動跑馬燈: Sprite_Init.Announce 只顯示現在有效的 Flash 活動; 勾「今日不再顯示」後, 到隔天前啟動都直接進主畫面
     [Fact]
     public void AnnounceShowsTodaysFlashesUntilSkippedForTheDay()
     {
@@ -224,7 +224,7 @@ public class JobTests : IDisposable
         Assert.Equal("Main", MainGameRoot.s_nextScene);
     }
 
-    // 教學課程 (job 6): Sprite_TutorialRoot 依已完成的課程 (PlayerData 旗標 0..5) 關掉下一課之後的節點;
+    // 教學課程: Sprite_TutorialRoot 依已完成的課程 (PlayerData 旗標 0..5) 關掉下一課之後的節點;
     // 點 Sprite_TutorialNode 以課程關卡的固定角色建 GameData, 帶教學模組與完成旗標, 進 Battle; BattleRoot 以它開戰
     [Fact]
     public void ATutorialNodeBuildsItsBattle()
@@ -262,7 +262,7 @@ public class JobTests : IDisposable
         Assert.Equal(stage.m_slotDescriptors.Count, handler.m_battleController.GetCasterCount());
     }
 
-    // 自動戰鬥與戰鬥速度 (job 33): 戰鬥畫面的 ControlOption。未通關的關卡鎖住自動戰鬥 (顯示鎖, 點了不變);
+    // 自動戰鬥與戰鬥速度: 戰鬥畫面的 ControlOption。未通關的關卡鎖住自動戰鬥 (顯示鎖, 點了不變);
     // 速度鈕改 Time.timeScale 並存進玩家設定。解鎖後的自動出牌與暫停經 BattleRoot 的 InputManager (戰鬥畫面預製物): 只照程式走過
     [Fact]
     public void BattleControlsKeepAutoCombatLockedAndSaveTheSpeed()
@@ -290,7 +290,7 @@ public class JobTests : IDisposable
         MainGameRoot.s_lockAutoCombat = false;
     }
 
-    // 戰鬥中的故事對話 (job 52): BattleRoot.Start 依關卡的 m_dialog 以型別名稱建出 Dialog_* 元件, 它的 Start 建出指令樹:
+    // 戰鬥中的故事對話: BattleRoot.Start 依關卡的 m_dialog 以型別名稱建出 Dialog_* 元件, 它的 Start 建出指令樹:
     // 對話後是「開戰」(BattleRoot 等 OnFinishDialog 才開戰), 再等戰鬥結束。播放要對話遮罩 (Prefabs/Tool/MaskTool 預製物), 只照程式走過
     [Fact]
     public void StoryDialogsOfTheStagesBuildTheirInstructionTrees()
@@ -327,7 +327,7 @@ public class JobTests : IDisposable
         Assert.Equal(4, dialogs);
     }
 
-    // 暫停與重新啟動 (job 56): 轉到背景 (OnApplicationPause) 時存下玩家設定; RestartApplication 照結束時收尾 (存設定、關伺服器),
+    // 暫停與重新啟動: 轉到背景 (OnApplicationPause) 時存下玩家設定; RestartApplication 照結束時收尾 (存設定、關伺服器),
     // 經載入畫面 (Sprite_Loading) 回到 Init, MainGameRoot 重新初始化 (新的伺服器物件, 設定由檔案讀回)。
     // 結束 (Esc, OnApplicationQuit) 在 StartTests; 伺服器錯誤 (ShowServerError、ServerAccessDeny) 只開對話框預製物: 只照程式走過
     [Fact]
@@ -433,7 +433,7 @@ public class JobServerTests : IClassFixture<GameServerFixture>, IDisposable
         return m_server.RequestOldPlayerData(player.PlayerGuid);
     }
 
-    // 綁定 Facebook / Twitter (job 8): 設定→綁定 (Sprite_Bind) 經 FacebookTools 與 SocialBindingTools 登入; 這裡沒有人登入得了,
+    // 綁定 Facebook / Twitter: 設定→綁定 (Sprite_Bind) 經 FacebookTools 與 SocialBindingTools 登入; 這裡沒有人登入得了,
     // 登入以取消/失敗結束, 工具不再忙碌 (可再按), 伺服器上沒有綁定
     [Fact]
     public void SocialBindingIsCancelledAndBindsNothing()
@@ -454,7 +454,7 @@ public class JobServerTests : IClassFixture<GameServerFixture>, IDisposable
         Assert.False(Reload(player).HasFlag(PlayerData.Flags.PF_HasBinding));
     }
 
-    // 主畫面的邀請獎勵 (job 9): 被邀請的玩家到了 30 級以上, 主畫面 (Sprite_UIController) 開啟時向伺服器領邀請獎勵,
+    // 主畫面的邀請獎勵: 被邀請的玩家到了 30 級以上, 主畫面 (Sprite_UIController) 開啟時向伺服器領邀請獎勵,
     // 雙方各得一封附 5 石頭的信; 已領過就不再請求。等級鎖與「!」標記掛的是預製物 (LockLevel、Exclamation), 只照程式走過
     [Fact]
     public void MainMenuClaimsTheInvitationRewardOnce()
@@ -485,7 +485,7 @@ public class JobServerTests : IClassFixture<GameServerFixture>, IDisposable
         Assert.True(Reload(invited).HasFlag(PlayerData.Flags.PF_HasInviteReward));
     }
 
-    // 新手導覽 (job 10): DirectorRoot 依 PlayerData 旗標選第一個待進行的導覽。新玩家先是序章: 向伺服器登記序章旗標與
+    // 新手導覽: DirectorRoot 依 PlayerData 旗標選第一個待進行的導覽。新玩家先是序章: 向伺服器登記序章旗標與
     // 第一場戰鬥, 帶故事對話直接進 Battle, 其餘導覽等著; 序章之後再進主畫面是「進遊戲」導覽 (Director_Start)
     [Fact]
     public void GuidedToursStartWithTheIntroBattle()
@@ -563,7 +563,7 @@ public class JobServerTests : IClassFixture<GameServerFixture>, IDisposable
         return screen;
     }
 
-    // 選同伴 (job 31): 首領關卡的同伴欄由玩家選人、AI 出手, Sprite_Stage 把它留空 (Sprite_Slot → Sprite_Portrait.SetEmptyData)。
+    // 選同伴: 首領關卡的同伴欄由玩家選人、AI 出手, Sprite_Stage 把它留空 (Sprite_Slot → Sprite_Portrait.SetEmptyData)。
     // 點它開的同伴選單 (Sprite_AllySelector) 是預製物 (Prefabs/Main/Level/AllySelector): 它的好友頁列出 RequestFriendData 的角色,
     // 選了就以那個回答回到欄位。確認時向伺服器登記戰鬥, 好友的角色在同伴欄; 贏了 ProgressManager 提交, 用了好友另得好友金幣
     [Fact]
@@ -605,7 +605,7 @@ public class JobServerTests : IClassFixture<GameServerFixture>, IDisposable
         Assert.Equal(saved.CurrentExp, MainGameRoot.s_playerData.CurrentExp);
     }
 
-    // 隊伍與換位 (job 31, 打寶導覽 Director_Loot): 活動章節列出的最後一關是隊伍關卡, 同伴欄選玩家自己的另一個角色。把同伴的頭像
+    // 隊伍與換位 (打寶導覽 Director_Loot): 活動章節列出的最後一關是隊伍關卡, 同伴欄選玩家自己的另一個角色。把同伴的頭像
     // 拖到主角的欄位 (OnDragDropEnd) 兩人互換, 再開啟同伴的 AI (OnAIClicked); 確認時伺服器照互換後的順序登記, 同伴由 AI 出手
     [Fact]
     public void ASwappedCompanionSetToAIIsPlayedByTheAI()
@@ -641,14 +641,14 @@ public class JobServerTests : IClassFixture<GameServerFixture>, IDisposable
         Assert.False(handler.m_battleController.GetCaster(1).m_isAI);
     }
 
-    // 戰鬥結果與獎勵 (job 35): 贏了序章, ProgressManager.DoCommitting 向伺服器提交並算出獎勵 (GeneralRewardData), 用戶端的
+    // 戰鬥結果與獎勵: 贏了序章, ProgressManager.DoCommitting 向伺服器提交並算出獎勵 (GeneralRewardData), 用戶端的
     // 玩家資料與伺服器一致; BattleReward 場景的 Rewarder 數出金幣與經驗 (DB_Curve.GetLevelUpExp 升級), 離開回主畫面
     [Fact]
     public void AWonBattleCommitsAndShowsTheSameRewardAsTheServer()
     {
         PlayerData player = LogIn("獎勵");
         MainGameRoot.s_initializedDatabase = true;
-        new GameObject("Director").AddComponent<DirectorRoot>();   // 序章戰鬥 (job 10)
+        new GameObject("Director").AddComponent<DirectorRoot>();   // 序章戰鬥
         StageData intro = DB_Level.s_stageDataMap[MainGameRoot.s_gameData.m_stageID];
         PlayerLoopHost.RunFrame(0.05f);
 
@@ -692,7 +692,7 @@ public class JobServerTests : IClassFixture<GameServerFixture>, IDisposable
         Assert.Equal("Main", MainGameRoot.s_nextScene);
     }
 
-    // 兌換碼 (job 46): 邀請頁 (Sprite_Invitation) 顯示自己的邀請碼; 送出兌換碼, 伺服器沒有任何兌換碼: 以「無效的兌換碼」
+    // 兌換碼: 邀請頁 (Sprite_Invitation) 顯示自己的邀請碼; 送出兌換碼, 伺服器沒有任何兌換碼: 以「無效的兌換碼」
     // (SRT_DataExamFalse) 拒絕, 沒有獎勵信。回答的對話框是預製物 (Prefabs/Tool/Dialog), 引擎替身照 Unity 記下例外
     [Fact]
     public void RedeemingAGiftCodeIsRefused()

@@ -8,7 +8,7 @@ using System.Threading;
 using Newtonsoft.Json;
 using UnityEngine;
 
-// 通訊協定的用戶端 (issue 9)：EntityServer → DataConnector → 本機迴路上的接聽端。
+// 通訊協定的用戶端：EntityServer → DataConnector → 本機迴路上的接聽端。
 // LOM_SERVER / LOM_ASSETS 是整個行程共用的設定，所以用到它們的測試放在同一個集合裡依序執行。
 [Collection("LOM_SERVER")]
 public class ProtocolTests

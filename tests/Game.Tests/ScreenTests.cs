@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-// 畫面的工作 (gaps/flow.md §2): 經由畫面所呼叫的程式來跑。
+// 畫面的工作: 經由畫面所呼叫的程式來跑。
 // 預製物 (prefab) 不在專案裡: 需要時由測試依畫面 transform.Find 的路徑搭出同樣的物件樹, 再照玩家的點擊呼叫。
 public class ScreenTests
 {
@@ -60,7 +60,7 @@ public class ScreenTests
     }
     #endregion
 
-    // 卡片圖鑑的篩選與排序 (job 17): 點篩選列的按鈕, 卡片清單只留下符合元素/類型/費用的卡; 依稀有度排序: 常規、奇蹟、傳說
+    // 卡片圖鑑的篩選與排序: 點篩選列的按鈕, 卡片清單只留下符合元素/類型/費用的卡; 依稀有度排序: 常規、奇蹟、傳說
     [Fact]
     public void CardFilterClicksHideCardsOutsideTheMasks()
     {
@@ -141,7 +141,7 @@ public class ScreenTests
         return new DataExaminer().RequestNewPlayerData(first, "Tester", 1, false);
     }
 
-    // 自動組牌 (job 20): Sprite_Deck.OnAutoBuild 的呼叫; 組出的牌組在收藏之內、不超過張數與元素容量, 且能通過提交時的檢查
+    // 自動組牌: Sprite_Deck.OnAutoBuild 的呼叫; 組出的牌組在收藏之內、不超過張數與元素容量, 且能通過提交時的檢查
     [Fact]
     public void AutoBuildStaysWithinTheCharactersCapacity()
     {
@@ -200,7 +200,7 @@ public class ScreenTests
         Assert.False(character.m_invalidDeck);
     }
 
-    // 關卡節點樹 (job 30): 戰鬥回來時 Sprite_Level 由 GameData 找回章節, 章節全部通關後回到上一層
+    // 關卡節點樹: 戰鬥回來時 Sprite_Level 由 GameData 找回章節, 章節全部通關後回到上一層
     [Fact]
     public void StageNodeTreeReturnsToTheChapterUntilItIsComplete()
     {
@@ -222,7 +222,7 @@ public class ScreenTests
         Assert.False(chapter.TurnOn());
     }
 
-    // 精力 (job 11): 每 ENERGY_REGEN_TIME 回復一點, 不超過上限; 進關卡前比對關卡的消耗
+    // 精力: 每 ENERGY_REGEN_TIME 回復一點, 不超過上限; 進關卡前比對關卡的消耗
     [Fact]
     public void EnergyRegeneratesUpToTheMaximum()
     {
@@ -259,7 +259,7 @@ public class ScreenTests
         return manager;
     }
 
-    // 設定 (job 47) 與音效 (job 49): 點效能/音樂/音效的開關; 音樂關掉時播放器停下, 音效關掉時不再播放
+    // 設定與音效: 點效能/音樂/音效的開關; 音樂關掉時播放器停下, 音效關掉時不再播放
     [Fact]
     public void SettingsScreenSetsFrameRateMusicAndSound()
     {
@@ -293,7 +293,7 @@ public class ScreenTests
         Assert.Null(SoundManager.s_this.GetComponent<SoundSource>());
     }
 
-    // 音樂與音效 (job 49): 依場景的 MusicDefinition 選曲淡入; 音樂設定關掉時停下且不再播放; 音效由 SoundManager 的播放器播出
+    // 音樂與音效: 依場景的 MusicDefinition 選曲淡入; 音樂設定關掉時停下且不再播放; 音效由 SoundManager 的播放器播出
     [Fact]
     public void MusicFadesInTheSceneTrackAndSoundsPlay()
     {
@@ -329,7 +329,7 @@ public class ScreenTests
         Assert.True(SoundPlayer.PlayFromResources("FX/Logo").isPlaying);
     }
 
-    // 文字在地化 (job 50): 標籤依編號取 StringTable, 否則依名稱取 ConstString, 都沒有就顯示名稱本身
+    // 文字在地化: 標籤依編號取 StringTable, 否則依名稱取 ConstString, 都沒有就顯示名稱本身
     [Fact]
     public void LabelsTakeTheirLocalizedText()
     {

@@ -46,7 +46,7 @@ public static class DB_Tips
 	{
 		UninitializeDB();
 
-		TextAsset textAsset = (TextAsset)Resources.Load("Data/TipsData") as TextAsset;
+		TextAsset textAsset = Resources.Load("Data/TipsData") as TextAsset;
 		string dataStr = (textAsset) ? textAsset.text : string.Empty;
 		s_tipList = JsonConvert.DeserializeObject<List<TipField>>(dataStr);
 	}

@@ -66,7 +66,7 @@ public static class DB_VersionManager
 			}
 		}
 
-		TextAsset textAsset = (TextAsset)Resources.Load("Data/" + fileName) as TextAsset;
+		TextAsset textAsset = Resources.Load("Data/" + fileName) as TextAsset;
 		string dataStr2 = (textAsset) ? textAsset.text : string.Empty;
 		clientVersion = int.Parse(dataStr2);
 	}

@@ -139,6 +139,29 @@ public class JobTests : IDisposable
         Assert.Equal(first.m_battleState, resumed.m_battleState);
     }
 
+    // 戰鬥中離開 Battle 場景: 戰鬥執行緒在畫面的事件處理 (Reclaim) 上等著時, BattleRoot.OnDestroy 要放開它
+    [Fact]
+    public void LeavingTheBattleSceneReleasesTheWaitingBattleThread()
+    {
+        MainGameRoot.SetPlayerData(new PlayerData());
+        MainGameRoot.s_gameData = DataTableTests.BuildGameData(DB_Level.s_stageDataMap[DataTableTests.INTRO_STAGE], 5);
+        MainGameRoot.s_ab_Skin = AssetBundle.LoadFromMemory(new byte[0]);
+        GameObject input = new GameObject("Input Manager", typeof(BoxCollider));
+        ScreenTests.Node(input.transform, "Mask", typeof(TweenAlpha));
+        input.AddComponent<InputManager>();
+        GameObject battle = new GameObject("Battle");
+        foreach (string node in new[] { "AllySpawn", "EnemySpawn", "PlayerPool", "EnemyPool" })
+            ScreenTests.Node(battle.transform, node);
+        BattleRoot root = battle.AddComponent<BattleRoot>();
+
+        var battleThread = new System.Threading.Thread(delegate() { BattleRoot.Reclaim(root); });
+        battleThread.IsBackground = true;
+        battleThread.Start();
+        Assert.False(battleThread.Join(200));
+        PlayerLoopHost.LoadLevelNow("Main");
+        Assert.True(battleThread.Join(5000));
+    }
+
     static Response AnswerYesForThePlayer(BattleObject invoker, BattleEventDesc desc, object data)
     {
         return ((Caster)invoker).m_team.m_teamID == TeamID.TID_PLAYER ? Response.R_CONFIRMED : Response.R_OK;

@@ -120,13 +120,13 @@ public class BattleRoot : SilentBehaviour
         s_casterObject.Clear();
 
         s_battleRoot = null;
-        s_battleHandler = null;
 
         if (s_claimers.Count > 0)
         {
             s_claimers.Clear();
             Signal();
         }
+        s_battleHandler = null;
 
         if (s_mortgage.Count > 0)
         {
